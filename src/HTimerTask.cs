@@ -1,0 +1,155 @@
+using UnityEngine;
+using System;
+using System.Timers;
+
+/// <summary>
+/// Wraps System.Timers.Timer, whose Elapsed runs on a thread-pool thread, so callbacks must not
+/// touch Unity objects.
+/// </summary>
+public class TaskTimer : IDisposable
+{
+
+
+    private Timer timer;
+
+    private Action timerTask;
+    private Action<float> timerTick;
+    private bool isLoop;//是否循环
+    private float totalMillliscond;//总时间
+    private float currentTotalMilliscond;
+    private float tickSecond;
+    public TaskTimer(float milliscond, Action timerTask)
+    {
+        // Parameter is treated as seconds: the value is multiplied by 1000 to give the timer
+        // interval in milliseconds.
+        timer = new Timer(milliscond * 1000);
+        timer.Elapsed += TimeOutEvent;
+        this.timerTask = timerTask;
+        // AutoReset is on, but TimeOutEvent disposes after the first run, so the task still fires
+        // once.
+        IsLoop = true;
+    }
+
+    public TaskTimer(float milliscond, float tickSecond, Action timerTask, Action<float> timerTick)
+    {
+        timer = new Timer(tickSecond * 1000);
+        timer.Elapsed += TimeTickEvent;
+        this.timerTask = timerTask;
+        this.timerTick = timerTick;
+        this.totalMillliscond = milliscond;
+        // Remaining time starts at the total and drops by tickSecond each tick.
+        this.currentTotalMilliscond = totalMillliscond;
+        this.tickSecond = tickSecond;
+        IsLoop = true;
+    }
+
+    public bool IsLoop
+    {
+        get
+        {
+            return isLoop;
+        }
+        set
+        {
+            // Set through the property so the timer's AutoReset and the flag stay in step.
+            timer.AutoReset = value;
+            isLoop = value;
+        }
+    }
+
+    /// <summary>
+    /// 销毁
+    /// </summary>
+    public void Dispose()
+    {
+        timer.Stop();
+        timer.Dispose();
+    }
+
+    /// <summary>
+    /// 一次时间
+    /// </summary>
+    /// <param name="obj"></param>
+    /// <param name="eventArgs"></param>
+    public void TimeOutEvent(object obj, ElapsedEventArgs eventArgs)
+    {
+        timerTask();
+        Dispose();
+    }
+
+    /// <summary>
+    /// 计时回调
+    /// </summary>
+    /// <param name="obj"></param>
+    /// <param name="eventArgs"></param>
+    public void TimeTickEvent(object obj, ElapsedEventArgs eventArgs)
+    {
+        currentTotalMilliscond -= tickSecond;
+        // Reports elapsed as (total minus remaining) / 1000: total 10, tick 2 reports 0.002 first.
+        timerTick((totalMillliscond - currentTotalMilliscond) / 1000);
+        // Fires the end task once remaining reaches zero or below, then stops the timer.
+        if (currentTotalMilliscond <= 0)
+        {
+            if (timerTask != null)
+            {
+                timerTask();
+            }
+            Dispose();
+        }
+    }
+
+    /// <summary>
+    /// 启动计时器
+    /// </summary>
+    public void Start()
+    {
+        timer.Start();
+    }
+}
+
+
+
+public class HTimerTask
+{
+    private static HTimerTask instance;
+
+    public static HTimerTask Instance
+    {
+        get
+        {
+            // Lazy creation is not locked, so first use from two threads can make two instances.
+            if (instance == null)
+            {
+                instance = new HTimerTask();
+            }
+            return HTimerTask.instance;
+        }
+    }
+
+    /// <summary>
+    /// 间歇执行
+    /// </summary>
+    /// <param name="milliscond"></param>
+    /// <param name="tickSecond"></param>
+    /// <param name="timerTick"></param>
+    /// <returns></returns>
+    public TaskTimer InTiming(float milliscond, float tickSecond, Action<float> timerTick)
+    {
+        // No end task is passed, so TimeTickEvent skips it and only disposes.
+        TaskTimer taskTimer = new TaskTimer(milliscond, tickSecond, null, timerTick);
+        return taskTimer;
+    }
+
+    /// <summary>
+    /// 间隔执行(带结束回调)
+    /// </summary>
+    /// <param name="milliscond"></param>
+    /// <param name="tickSecond"></param>
+    /// <param name="timerTick"></param>
+    /// <returns></returns>
+    public TaskTimer InTiming(float milliscond, float tickSecond, Action<float> timerTick, Action onEnd)
+    {
+        TaskTimer taskTimer = new TaskTimer(milliscond, tickSecond, onEnd, timerTick);
+        return taskTimer;
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Adds nothing to ToggleGroup.
+/// </summary>
+public class UIToggleGroup : ToggleGroup
+{
+
+
+}
