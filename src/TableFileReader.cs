@@ -37,7 +37,7 @@ public class TableFileReader
 
     public void Init()
     {
-        tables.Clear();
+        this.tables.Clear();
 
         sheetDatas.Clear();
 

@@ -28,7 +28,7 @@ public class UIPanelGame : UIPanel
 		{
             // The step is 0.5 / addScore, so adding 50 points ticks every 0.01 s; when addScore is
             // zero the step is infinite.
-            base.StartCoroutine(HTimer.IntervalTiming(0.6f, 0.5f / ((addScore * 1f)), delegate
+            base.StartCoroutine(HTimer.IntervalTiming(0.6f, 0.5f / ((addScore * 1f)), delegate ()
             {
                 this.textScore.text = string.Empty + (++currentScore);
             }, delegate
