@@ -413,6 +413,9 @@ public class GameController : MonoBehaviour
 
     private void InitBackground()
     {
+        int index = GetColorIndex();
+        backImages[0].color = backColorsTop[index];
+        backImages[1].color = backColorsBottom[index];
     }
     /// <summary>
     /// 切换背景

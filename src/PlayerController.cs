@@ -70,9 +70,9 @@ public class PlayerController : MonoBehaviour
     void Move(float speed, Vector3 direction)
     {
         // baseSpeed scales every move; the movement stays frame-rate independent through
-        // deltaTime.
+        // deltaTime. The direction is a world direction, so the player's own turn does not bend it.
         if (isMove)
-            transform.Translate(speed * baseSpeed * direction.normalized * Time.deltaTime);
+            transform.Translate(speed * baseSpeed * direction.normalized * Time.deltaTime, Space.World);
     }
 
     public void OnDead()

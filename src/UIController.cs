@@ -9,7 +9,7 @@ using UnityEngine.UI;
 /// Owns the remove-ads purchase flow, the revive-after-video flow and the background colours for
 /// menu and play.
 /// </summary>
-public class UIController : MonoBehaviour
+public class UIController : MonoBehaviour, IGameControllerListener
 {
 	private void Start()
 	{
@@ -27,6 +27,7 @@ public class UIController : MonoBehaviour
             this.OnPurchaseFailedNoAds();
         });
 
+        GameController.Instance.SetControllerListener(this);
         this.SetMainColor();
         if (DataManager.Insatance.playerData.isNoAds)
 		{
@@ -80,6 +81,16 @@ public class UIController : MonoBehaviour
 	}
 	private void Update()
 	{
+	}
+
+	public void OnStartGame(GameMode mode)
+	{
+		this.SetGameColor();
+	}
+
+	public void OnGameOver()
+	{
+		this.SetMainColor();
 	}
 
 	public void GoOnGame()

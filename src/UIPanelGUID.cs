@@ -23,15 +23,38 @@ public class UIPanelGUID : UIPanel
 	}
 	private void Update()
 	{
+		// The tip stays up until the release it asks for; then the guide is done for good.
+		if (this.checkclick && Input.GetMouseButtonUp(0))
+		{
+			this.checkclick = false;
+			this.enterGuid = true;
+			this.textTips.gameObject.SetActive(false);
+			DataManager.Insatance.SaveMateVale("guid", "ye");
+			base.Shut();
+		}
 	}
 	public void ShowGUID()
 	{
+		this.checkclick = true;
+		this.textTips.gameObject.SetActive(true);
 	}
 	public void StartGUID1()
 	{
+		if (this.enterGuid || this.enterGuid1)
+		{
+			return;
+		}
+		this.enterGuid1 = true;
+		this.ShowGUID();
 	}
 	public void StartGUID2()
 	{
+		if (this.enterGuid || this.enterGuid2)
+		{
+			return;
+		}
+		this.enterGuid2 = true;
+		this.ShowGUID();
 	}
 	public void StartGUID3()
 	{
