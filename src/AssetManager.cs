@@ -126,7 +126,7 @@ public class AssetManager
     public Texture LoadTexture(string name, string localPath = "")
     {
         //这个是最基础的类型，可以自己加载
-        mab = AssetBundle.LoadFromFile(AssetPath.assetLocalPath + AssetPath.mTexturePath);
+        mab = AssetBundle.LoadFromFile(AssetPath.assetLocalPath + name + AssetPath.mAssetformat);
         Texture tx = mab.LoadAsset<Texture>(name);
         return tx;
     }
