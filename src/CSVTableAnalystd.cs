@@ -137,7 +137,8 @@ public class CSVTableAnalystd : TableAnalytd, ITableAnalystd
 
                             str = data.Substring(startIndex, index + 1);
 
-                            data = data.Remove(startIndex, index + 1);
+                            // The comma after the cell goes with it, as in the quoted case.
+                            data = data.Remove(startIndex, data.Length > index + 1 ? index + 2 : index + 1);
 
                             Print("剩余：" + data);
                         }

@@ -63,6 +63,8 @@ public class TableFileReader
             // Dictionary.Add throws when two files share a name.
             this.tables.Add(tables[i], data);
 
+            sheetDatas.Add(tables[i].Remove(tables[i].IndexOf('.')), LoadToSheetData(tables[i], data));
+
             TableAnalytd.Print("Load Table Data->  tablename: \n"+tables[i]+"\n"+data);
         }
     }
