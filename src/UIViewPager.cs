@@ -122,7 +122,7 @@ public class UIViewPager : MonoBehaviour, IEndDragHandler, IDragHandler
 
     public void SetOnPageChangeListener(OnPageChangeListener listener)
     {
-
+        SetViewPagerEvent(listener.OnPageMove, listener.OnPageMoveEnd);
     }
 
     public void OnEndDrag(PointerEventData eventData)
