@@ -79,8 +79,6 @@ namespace UnityEngine
 
         private static string Root { get { return Application.dataPath + "/Resources/"; } }
 
-        public static Object Load(string path) { return Load<Object>(path); }
-
         public static T Load<T>(string path) where T : Object
         {
             Object asset;

@@ -281,8 +281,8 @@ namespace UnityEngine
 
         /// <summary>
         /// Copies a GameObject with its children and components. Script fields that the engine
-        /// would save (public or [SerializeField]) are copied, the engine's own component state
-        /// too; references into the copied hierarchy point at the copies.
+        /// would save (public ones) are copied, the engine's own component state too; references
+        /// into the copied hierarchy point at the copies.
         /// </summary>
         internal static Object Clone(Object original)
         {
@@ -337,7 +337,7 @@ namespace UnityEngine
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
-                    if (engine || f.IsPublic || f.IsDefined(typeof(SerializeField))) f.SetValue(to, CopyValue(f.GetValue(from), map));
+                    if (engine || f.IsPublic) f.SetValue(to, CopyValue(f.GetValue(from), map));
                 }
             }
         }
@@ -375,17 +375,15 @@ namespace UnityEngine
     public static class Input
     {
         private static readonly bool[] held = new bool[3];
-        private static readonly int[] downFrame = new int[3];
         private static readonly int[] upFrame = new int[3];
 
         public static void SetMouseButton(int button, bool down)
         {
             if (held[button] == down) return;
             held[button] = down;
-            (down ? downFrame : upFrame)[button] = Time.frameCount + 1;
+            if (!down) upFrame[button] = Time.frameCount + 1;
         }
         public static bool GetMouseButton(int button) { return held[button]; }
-        public static bool GetMouseButtonDown(int button) { return downFrame[button] == Time.frameCount; }
         public static bool GetMouseButtonUp(int button) { return upFrame[button] == Time.frameCount; }
     }
 

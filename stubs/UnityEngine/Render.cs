@@ -61,13 +61,11 @@ namespace UnityEngine
         private Vector3[] positions = new Vector3[0];
 
         public void SetPositions(Vector3[] positions) { this.positions = (Vector3[])positions.Clone(); }
-        public Vector3 GetPosition(int index) { return positions[index]; }
     }
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
+        public void Play() { }
     }
 
     public class Canvas : Behaviour
