@@ -205,8 +205,8 @@ public class CSVTableAnalystd : TableAnalytd, ITableAnalystd
 
     /// <summary>
     /// Same cell scan as in InitTable, run on the body of a list or object after its outer brackets
-    /// are removed. Here a bracketed cell also takes its following comma (index + 2), or only index
-    /// + 1 chars when it is the last cell, so Remove stays in range.
+    /// are removed. Here a quoted or bracketed cell also takes its following comma (index + 2), or
+    /// only index + 1 chars when it is the last cell, so Remove stays in range.
     /// </summary>
     private string[] SplitTables(string content)
     {
@@ -241,7 +241,7 @@ public class CSVTableAnalystd : TableAnalytd, ITableAnalystd
 
                     str = data.Substring(startIndex, index);
 
-                    data = data.Remove(startIndex, index + 2);
+                    data = data.Remove(startIndex, data.Length > index + 1 ? index + 2 : index + 1);
 
                     Print("剩余：" + data);
                 }
@@ -330,7 +330,7 @@ public class CSVTableAnalystd : TableAnalytd, ITableAnalystd
                     // Empty items are skipped for float, int and bool but kept as "" for string,
                     // so "[a,,b]" read as List<string> gives 3 items.
                     if (temp_type == typeof(float) && temps[i]!=string.Empty)
-                        list.Add(float.Parse(temps[i]));
+                        list.Add(float.Parse(temps[i], System.Globalization.CultureInfo.InvariantCulture));
                     else if(temp_type == typeof(int) && temps[i] != string.Empty)
                         list.Add(int.Parse(temps[i]));
                     else if (temp_type == typeof(bool) && temps[i] != string.Empty)

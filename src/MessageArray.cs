@@ -75,6 +75,11 @@ public class MessageArray
     #endregion
     public void AddMessageArray(MessageArray value)
     {
+        if (array.Count < 1)
+        {
+            // The first nested array makes generics "List".
+            generics = MessageBaseType.List;
+        }
         CheckValteType(value);
         array.Add(value);
     }

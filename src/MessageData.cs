@@ -63,7 +63,7 @@ public class MessageData  {
     }
 
     //添加一个字节
-    private void AddByte(byte b) {
+    protected void AddByte(byte b) {
         // AddByte writes one byte at a time, so a single growth step is always enough.
         if (this.index >= this.data.Length) {
             EnlargeData();
@@ -146,9 +146,10 @@ public class MessageData  {
     {
         // A null string throws ArgumentNullException here. The prefix counts UTF-8 bytes, not
         // characters, e.g. "é" has a prefix of 2. The cap keeps the prefix non-negative as a
-        // short.
+        // short, and only that many bytes are written.
         byte[] vb = Encoding.UTF8.GetBytes(value);
         short len = (short)clamp(vb.Length, 0, 32767);
+        Array.Resize(ref vb, len);
         AddShort(len);
         AddBytes(vb);
     }
@@ -317,7 +318,8 @@ public class MessageData  {
             {                
                 AddObject(obj);
             } else {                
-                AddBean(obj);
+                // A null nested bean is written as a new one, because the reader always fills one.
+                AddBean(obj ?? Activator.CreateInstance(type));
             }
         }
     }
@@ -345,7 +347,7 @@ public class MessageData  {
                 // The ref parameter replaces the placeholder with the value that was read.
                 packetBaseType(ref value);
             }
-            else if (type == typeof(List<>))
+            else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
             {
                 Pakcet2Object(value);
             }
@@ -384,7 +386,7 @@ public class MessageData  {
                     if (TypeofBaseType(DataType))
                     {
                         packetBaseType(ref value);
-                    }else if(DataType == typeof(List<>))
+                    }else if(DataType.IsGenericType && DataType.GetGenericTypeDefinition() == typeof(List<>))
                     {
                         Pakcet2Object(value);               
                     }else if(!type.IsPrimitive)
@@ -426,7 +428,7 @@ public class MessageData  {
                 {
                     packetBaseType(ref value);
                 }
-                else if (DataType == typeof(List<>))
+                else if (DataType.IsGenericType && DataType.GetGenericTypeDefinition() == typeof(List<>))
                 {
                     Pakcet2ObjectRef(value);
                 }

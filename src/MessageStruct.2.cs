@@ -201,7 +201,7 @@ public class MessageStruct : AMessageStruct {
     {
         // Only the name's existence is checked, not its declared type.
         CheckParameterExist(name);      
-        datas.Add(name, mb);
+        datas[name] = mb;
     }
     public override MessageStruct GetMessageStruce(string name)
     {  
@@ -219,7 +219,7 @@ public class MessageStruct : AMessageStruct {
     {
         // Only the name's existence is checked, not whether it was declared as a list.
         CheckParameterExist(name);
-        datas.Add(name,array);
+        datas[name] = array;
     }
     public MessageArray GetMessageArray(string name)
     {

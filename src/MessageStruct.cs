@@ -148,10 +148,8 @@ public class MessageBundle:MessageData
                 case "bool":
                     addBoolean(messageStruct.GetBool(keys[i]));
                     break;
-                // A byte field writes nothing, and PacketMessageStruct reads nothing for it
-                // either, so the two stay aligned.
                 case "byte":
-             
+                    AddByte(messageStruct.GetByte(keys[i]));
                     break;
                 case "short":
                     AddShort(messageStruct.GetShort(keys[i]));
@@ -192,7 +190,7 @@ public class MessageBundle:MessageData
                 addBoolean((bool)data);
                 break;
             case "byte":
-
+                AddByte((byte)data);
                 break;
             case "short":
                 AddShort((short)data);
@@ -242,7 +240,7 @@ public class MessageBundle:MessageData
                     mstruct.PutBool(keys[i], getBoolean());
                     break;
                 case "byte":
-
+                    mstruct.PutByte(keys[i], GetByte());
                     break;
                 case "short":
                     mstruct.PutShort(keys[i], GetShort());

@@ -45,7 +45,8 @@ public class TableAnalytd
 
     /// <summary>
     /// Empty text, or a type other than int, string, bool or float, gives null. Text that fails to
-    /// parse throws FormatException, and int and float parse with the current culture.
+    /// parse throws FormatException. Int parses with the current culture, and float with the
+    /// invariant one, since tables write decimals with a dot.
     /// </summary>
     public static object Convert2Base(Type type, string content)
     {
@@ -64,7 +65,7 @@ public class TableAnalytd
         }
         else if(type ==typeof(float) && content != string.Empty)
         {
-            result = float.Parse(content);
+            result = float.Parse(content, System.Globalization.CultureInfo.InvariantCulture);
         }
         return result;
     }

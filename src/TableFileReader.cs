@@ -264,7 +264,7 @@ public class TableFileReader
             log0 = log0 + (int)content2[i]+"-";
         }
 
-        return content1.Length == index;
+        return str0 == str1;
     }
 
     public ITableAnalystd GetCurrentAnalystd()

@@ -11,6 +11,8 @@ public class Stats
     public byte kind;
     public List<int> marks = new List<int>();
     public Point home = new Point();
+    public Point spare;
+    public List<List<int>> grid = new List<List<int>>();
     public List<Point> path = new List<Point>();
 }
 
@@ -27,6 +29,7 @@ public class MessageDataTests
             hp = 40, title = "knight", speed = 1.5f, alive = true, kind = 7,
             marks = new List<int> { 3, 4 },
             home = new Point { x = 5, y = 6 },
+            grid = new List<List<int>> { new List<int> { 1 }, new List<int> { 2, 3 } },
             path = new List<Point> { new Point { x = 1, y = 2 }, new Point { x = 3, y = 4 } },
         });
 
@@ -42,6 +45,8 @@ public class MessageDataTests
         Assert.Equal(7, stats.kind);
         Assert.Equal(new[] { 3, 4 }, stats.marks);
         Assert.Equal(6, stats.home.y);
+        Assert.Equal(0, stats.spare.x);
+        Assert.Equal(new[] { 2, 3 }, stats.grid[1]);
         Assert.Equal(new[] { 1, 3 }, stats.path.ConvertAll(p => p.x));
     }
 
@@ -79,6 +84,11 @@ public class MessageDataTests
         List<string> back = new List<string>();
         new MessageData(list.ToDataBytes()).Pakcet2Object(back);
         Assert.Equal(new[] { "a", "bc" }, back);
+
+        MessageData lists = new MessageData();
+        lists.AddObject(new List<List<int>> { new List<int> { 1, 2 }, new List<int> { 3 } });
+        object[] rows = new MessageData(lists.ToDataBytes()).Packet2Array(typeof(List<int>));
+        Assert.Equal(new[] { 3 }, (List<int>)rows[1]);
     }
 }
 
@@ -100,11 +110,14 @@ public class MessageDefinitionTests
         hero.PutString("name", "Ann");
         hero.PutFloat("speed", 2.5f);
         hero.PutBool("alive", true);
+        hero.PutByte("version", 4);
         hero.PutShort("level", 3);
+        hero.PutMessageArray("scores", MessageArray.CreateMessageArray("int"));
         MessageArray scores = MessageArray.CreateMessageArray("int");
         scores.AddInt(10);
         scores.AddInt(20);
         hero.PutMessageArray("scores", scores);
+        hero.PutMessageStruct("pos", Pos(9, 9));
         hero.PutMessageStruct("pos", Pos(1, 2));
         MessageArray path = MessageArray.CreateMessageArray();
         path.AddMessageStruct(Pos(3, 4));
@@ -118,6 +131,7 @@ public class MessageDefinitionTests
         Assert.Equal("Ann", back.GetString("name"));
         Assert.Equal(2.5f, back.GetFloat("speed"));
         Assert.True(back.GetBool("alive"));
+        Assert.Equal(4, back.GetByte("version"));
         Assert.Equal(3, back.GetShort("level"));
         Assert.Equal(20, back.GetMessageArray("scores").GetInt(1));
         Assert.Equal(2, back.GetMessageStruce("pos").GetInt("y"));
@@ -175,5 +189,8 @@ public class MessageDefinitionTests
 
         MessageBundle bundle = MessageBundle.CreateMessageBundle(numbers);
         Assert.Equal(new byte[] { 0, 1, 0, 1, 97 }, bundle.ToDataBytes());
+        MessageArray flags = MessageArray.CreateMessageArray("byte");
+        flags.AddByte(5);
+        Assert.Equal(new byte[] { 0, 1, 5 }, MessageBundle.CreateMessageBundle(flags).ToDataBytes());
     }
 }

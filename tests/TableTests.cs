@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using Xunit;
 
 public class Item
@@ -10,6 +11,7 @@ public class Item
     public Point pos;
     public List<Point> path;
     public List<List<int>> grid;
+    public float weight;
 }
 
 public class Point
@@ -39,7 +41,10 @@ public class TableTests
     [Fact]
     public void CsvRowsBecomeBeansWithNestedListsAndObjects()
     {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         List<Item> items = TableFileReader.Instance.LoadToBean<Item>();
+        CultureInfo.CurrentCulture = culture;
 
         Assert.Equal(3, items.Count);
         Item sword = items[0];
@@ -56,6 +61,7 @@ public class TableTests
         Assert.Empty(items[1].path);
         Assert.Equal("light", items[2].note);
         Assert.Equal(4, items[2].grid[0][0]);
+        Assert.Equal(1.5f, sword.weight);
     }
 
     [Fact]
