@@ -40,7 +40,9 @@ public class AssetManager
         Sprite sp = null;
         if (File.Exists(AssetPath.assetLocalPath + name + AssetPath.mAssetformat))
         {
-            mab = AssetBundle.LoadFromFile(AssetPath.assetLocalPath + name + AssetPath.mAssetformat);
+            mab = CheckCahceAsset(name);
+            if (mab == null)
+                mab = AssetBundle.LoadFromFile(AssetPath.assetLocalPath + name + AssetPath.mAssetformat);
             sp = mab.LoadAsset<Sprite>(name);
         }
         else if (localPath != string.Empty)
@@ -51,7 +53,8 @@ public class AssetManager
         {
             sp = Resources.Load<Sprite>(AssetPath.mTexturePath + name);
         }
-        if (mab!=null)
+        // A bundle cached as a dependency stays loaded for the prefabs that use it.
+        if (mab!=null && !cacheDependnecies.ContainsValue(mab))
         {
             mab.Unload(false);
         }
@@ -81,7 +84,7 @@ public class AssetManager
             Sprite[] sps = Resources.LoadAll<Sprite>(AssetPath.mTexturePath + firstname);
             sp = sps.ToList().Find((Sprite v1) => { return v1.name == name; });
         }
-        if (mab != null)
+        if (mab != null && !cacheDependnecies.ContainsValue(mab))
         {
             mab.Unload(false);
         }
@@ -110,7 +113,7 @@ public class AssetManager
         {
             go = Resources.Load<GameObject>(name);
         }
-        if (mab!=null)
+        if (mab!=null && !cacheDependnecies.ContainsValue(mab))
         {
             mab.Unload(false);
         }
@@ -128,6 +131,7 @@ public class AssetManager
         //这个是最基础的类型，可以自己加载
         mab = AssetBundle.LoadFromFile(AssetPath.assetLocalPath + name + AssetPath.mAssetformat);
         Texture tx = mab.LoadAsset<Texture>(name);
+        mab.Unload(false);
         return tx;
     }
 
@@ -136,7 +140,9 @@ public class AssetManager
         AudioClip audioC = null;
         if (File.Exists(AssetPath.assetLocalPath + name + AssetPath.mAssetformat))
         {
-            mab = AssetBundle.LoadFromFile(AssetPath.assetLocalPath + name + AssetPath.mAssetformat);
+            mab = CheckCahceAsset(name);
+            if (mab == null)
+                mab = AssetBundle.LoadFromFile(AssetPath.assetLocalPath + name + AssetPath.mAssetformat);
             audioC = mab.LoadAsset<AudioClip>(name);
         }
         else if (localPath != string.Empty)
@@ -147,7 +153,7 @@ public class AssetManager
         {
             audioC = Resources.Load<AudioClip>(AssetPath.mAudioPath + name);
         }
-        if (mab != null)
+        if (mab != null && !cacheDependnecies.ContainsValue(mab))
         {
             mab.Unload(false);
         }
@@ -160,14 +166,16 @@ public class AssetManager
         TextAsset n = null;
         if (File.Exists(AssetPath.assetLocalPath + name + AssetPath.mAssetformat))
         {
-            mab = AssetBundle.LoadFromFile(AssetPath.assetLocalPath + name + AssetPath.mAssetformat);
+            mab = CheckCahceAsset(name);
+            if (mab == null)
+                mab = AssetBundle.LoadFromFile(AssetPath.assetLocalPath + name + AssetPath.mAssetformat);
             n = mab.LoadAsset<TextAsset>(name);
         }
         else
         {
             n = Resources.Load<TextAsset>(AssetPath.mTextPath + name);
         }
-        if (mab!=null)
+        if (mab!=null && !cacheDependnecies.ContainsValue(mab))
         {
             mab.Unload(false);
         }

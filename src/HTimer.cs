@@ -87,12 +87,13 @@ public class HTimer
     public void Timing(int time)
     {
         currentTime = time;
-        // Counts down on a background thread, one second per step, so tick runs off the Unity main
-        // thread.
+        // Counts down on a background thread, one second per step; tick is posted back to the
+        // calling thread's context, the engine's main thread, where engine calls are allowed.
+        SynchronizationContext context = SynchronizationContext.Current ?? new SynchronizationContext();
         Thread tr = new Thread(() =>
         {
-            // Loop runs while time is 0 or more, so time 3 fires after about 4 seconds.
-            while (currentTime >= 0)
+            // Loop runs while time is above 0, so time 3 fires after about 3 seconds.
+            while (currentTime > 0)
             {
                 // isRestart is never set in this class, so the threads are never cut short here.
                 if (isRestart)
@@ -101,7 +102,7 @@ public class HTimer
                 Thread.Sleep(1000);
             }
             isEnd = true;
-            tick();
+            context.Post(state => tick(), null);
         });
         tr.Start();
     }
@@ -111,9 +112,10 @@ public class HTimer
     /// </summary>
     public void Timing_t(int time, Action _end)
     {
+        SynchronizationContext context = SynchronizationContext.Current ?? new SynchronizationContext();
         Thread tr = new Thread(() =>
         {
-            while (time >= 0)
+            while (time > 0)
             {
                 if (isRestart)
                     return;
@@ -121,7 +123,7 @@ public class HTimer
                 Thread.Sleep(1000);
             }
             isEnd = true;
-            _end();
+            context.Post(state => _end(), null);
         });
         tr.Start();
     }

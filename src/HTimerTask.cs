@@ -25,9 +25,8 @@ public class TaskTimer : IDisposable
         timer = new Timer(milliscond * 1000);
         timer.Elapsed += TimeOutEvent;
         this.timerTask = timerTask;
-        // AutoReset is on, but TimeOutEvent disposes after the first run, so the task still fires
-        // once.
-        IsLoop = true;
+        // AutoReset is off, so the task fires once even when it runs longer than the interval.
+        IsLoop = false;
     }
 
     public TaskTimer(float milliscond, float tickSecond, Action timerTask, Action<float> timerTick)
@@ -37,7 +36,8 @@ public class TaskTimer : IDisposable
         this.timerTask = timerTask;
         this.timerTick = timerTick;
         this.totalMillliscond = milliscond;
-        // Remaining time starts at the total and drops by tickSecond each tick.
+        // Remaining milliseconds start at the total and drop by the tick, in milliseconds, each
+        // tick.
         this.currentTotalMilliscond = totalMillliscond;
         this.tickSecond = tickSecond;
         IsLoop = true;
@@ -84,8 +84,8 @@ public class TaskTimer : IDisposable
     /// <param name="eventArgs"></param>
     public void TimeTickEvent(object obj, ElapsedEventArgs eventArgs)
     {
-        currentTotalMilliscond -= tickSecond;
-        // Reports elapsed as (total minus remaining) / 1000: total 10, tick 2 reports 0.002 first.
+        currentTotalMilliscond -= tickSecond * 1000;
+        // Reports elapsed seconds: total 10000, tick 2 reports 2 first.
         timerTick((totalMillliscond - currentTotalMilliscond) / 1000);
         // Fires the end task once remaining reaches zero or below, then stops the timer.
         if (currentTotalMilliscond <= 0)

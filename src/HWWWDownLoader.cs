@@ -38,7 +38,7 @@ public class HWWWDownLoader
 			{
 				Directory.CreateDirectory(saveUrl);
 			}
-			string tem_saveUrl = saveUrl + "downloading.temp";
+			string tem_saveUrl = saveUrl + "/downloading.temp";
 			Debug.Log("保存路径为：" + tem_saveUrl);
 			if (File.Exists(tem_saveUrl))
 			{
@@ -47,14 +47,15 @@ public class HWWWDownLoader
 			request = (HttpWebRequest)WebRequest.Create(url);
 			request.Timeout = 5000;
 			long totalLength = request.GetResponse().ContentLength;
-			FileStream fs = new FileStream(tem_saveUrl, FileMode.Create);
+			// The streams and the response are closed even when the transfer throws.
+			using FileStream fs = new FileStream(tem_saveUrl, FileMode.Create);
 			long totalDownloadedByte = 0;
 			if (totalDownloadedByte > 0)
 			{
 				request.AddRange((int)totalDownloadedByte);
 			}
-			WebResponse response = request.GetResponse();
-			Stream ns = response.GetResponseStream();
+			using WebResponse response = request.GetResponse();
+			using Stream ns = response.GetResponseStream();
 			int bufferSize = 1024 * 8;
 			byte[] buffer = new byte[bufferSize];
 			int i = ns.Read(buffer, 0, bufferSize);

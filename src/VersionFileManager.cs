@@ -100,8 +100,7 @@ public class VersionFileManager
 
     /// <summary>
     /// Appends to the in-memory list and then rewrites the whole history to the file under
-    /// filepath. OpenOrCreate does not truncate, so bytes past the new data remain when the new
-    /// data is shorter than the old file.
+    /// filepath, replacing what the file held.
     /// </summary>
     public void UpdateVersionInfo(VersionInfo vinfo)
     {
@@ -115,7 +114,7 @@ public class VersionFileManager
         {
             versionInfo.Add(vinfo);
 
-            FileStream fileStream = new FileStream(AssetPath.filepath + AssetPath.assetloaclMD5, FileMode.OpenOrCreate, FileAccess.ReadWrite);
+            FileStream fileStream = new FileStream(AssetPath.filepath + AssetPath.assetloaclMD5, FileMode.Create, FileAccess.ReadWrite);
             MessageData message = new MessageData();
             message.AddObject(versionInfo);
             byte[] data = message.ToDataBytes();
@@ -146,7 +145,7 @@ public class VersionFileManager
         if (versionInfo != null)
         {
 
-            FileStream fileStream = new FileStream(url, FileMode.OpenOrCreate, FileAccess.ReadWrite);
+            FileStream fileStream = new FileStream(url, FileMode.Create, FileAccess.ReadWrite);
             MessageData message = new MessageData();
             message.AddObject(versionInfo);
             byte[] data = message.ToDataBytes();

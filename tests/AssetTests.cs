@@ -28,8 +28,10 @@ public class VersionFileTests
         Assert.Equal("1.1", restarted.GetCurrentVersionInfo().versionName);
         Assert.Equal(new[] { "1.0", "1.1" }, restarted.GetVersionInfo().ConvertAll(v => v.versionCode));
 
+        File.WriteAllBytes(copy, new byte[1000]);
         restarted.SaveVersionInfo2Path(copy);
         Assert.Equal("update 1.0", manager.ConvertVersionInfo(File.ReadAllBytes(copy))[0].versionDesc);
+        Assert.True(new FileInfo(copy).Length < 1000);
         File.Delete(AssetPath.filepath + AssetPath.assetloaclMD5);
     }
 }
@@ -59,7 +61,7 @@ public class AssetManagerTests
     public void EachLoaderReadsItsBundleFile()
     {
         Bundle("Android", "AssetBundleManifest", "hero.asset: common.asset\n");
-        Bundle("common.asset", "hero_skin.png", "");
+        Bundle("common.asset", "hero_skin.png", "", "common.png", "", "common_0.png", "");
         Bundle("hero.asset", "hero.prefab", "hero_skin");
         Bundle("icon.asset", "icon.png", "");
         Bundle("sheet.asset", "sheet_0.png", "", "sheet_1.png", "");
@@ -72,6 +74,10 @@ public class AssetManagerTests
         Assert.Equal("sheet_1", assets.LoadMultiplySprite("sheet_1").name);
         GameObject hero = assets.LoadGameObject("hero");
         Assert.Equal("hero_skin", hero.GetComponent<SpriteRenderer>().sprite.name);
+        Assert.Equal("common", assets.LoadSprite("common").name);
+        Assert.Equal("common_0", assets.LoadMultiplySprite("common_0").name);
+        Assert.NotNull(assets.LoadGameObject("hero").GetComponent<SpriteRenderer>().sprite);
+        Assert.Equal("sky", assets.LoadTexture("sky").name);
         Assert.Equal("sky", assets.LoadTexture("sky").name);
         Assert.Equal("boom", assets.LoadAudioClip("boom").name);
         Assert.Equal("read me", assets.LoadText("notes"));

@@ -37,8 +37,8 @@ public class TimerTests
         ManualResetEventSlim ticked = new ManualResetEventSlim(), ended = new ManualResetEventSlim();
         timer.tick += ticked.Set;
         DateTime start = DateTime.Now;
-        timer.Timing(0);
-        new HTimer().Timing_t(0, ended.Set);
+        timer.Timing(1);
+        new HTimer().Timing_t(1, ended.Set);
         Assert.True(ticked.Wait(5000) && ended.Wait(5000));
         Assert.True(DateTime.Now - start >= TimeSpan.FromSeconds(0.9));
         Assert.True(timer.isEnd);
@@ -74,12 +74,14 @@ public class TimerTests
     public void ATaskTimerTicksUntilItsTotalAndEndsOnce()
     {
         int ticks = 0, ends = 0;
+        float first = 0;
         ManualResetEventSlim done = new ManualResetEventSlim();
-        TaskTimer timer = HTimerTask.Instance.InTiming(0.3f, 0.1f, t => Interlocked.Increment(ref ticks), () => { ends++; done.Set(); });
+        TaskTimer timer = HTimerTask.Instance.InTiming(300f, 0.1f, t => { if (Interlocked.Increment(ref ticks) == 1) first = t; }, () => { ends++; done.Set(); });
         timer.Start();
         Assert.True(done.Wait(5000));
         Thread.Sleep(300);
         Assert.InRange(ticks, 3, 4);
+        Assert.Equal(0.1f, first, 3);
         Assert.Equal(1, ends);
 
         ManualResetEventSlim once = new ManualResetEventSlim();

@@ -107,9 +107,14 @@ namespace UnityEngine
         internal static readonly List<AssetBundle> loaded = new List<AssetBundle>();
         private readonly Dictionary<string, byte[]> entries = new Dictionary<string, byte[]>();
 
-        /// <summary>Null, with an error on the log, when the file is missing or not a bundle.</summary>
+        /// <summary>Null, with an error on the log, when the file is missing, not a bundle, or already loaded.</summary>
         public static AssetBundle LoadFromFile(string path)
         {
+            if (loaded.Any(b => b.name == Path.GetFileName(path)))
+            {
+                Debug.LogError("The AssetBundle '" + path + "' can't be loaded because another AssetBundle with the same files is already loaded.");
+                return null;
+            }
             AssetBundle bundle = new AssetBundle { name = Path.GetFileName(path) };
             try
             {

@@ -103,8 +103,8 @@ public class LZMAHelper
 	{
 		SevenZip.Compression.LZMA.Encoder encoder
 			= new SevenZip.Compression.LZMA.Encoder();
-		FileStream inStream = new FileStream(inpath, FileMode.Open);
-		FileStream outStream = new FileStream(outpath, FileMode.Create);
+		using FileStream inStream = new FileStream(inpath, FileMode.Open);
+		using FileStream outStream = new FileStream(outpath, FileMode.Create);
 		encoder.WriteCoderProperties(outStream);
 		outStream.Write(BitConverter.GetBytes(inStream.Length), 0, 8);
 		encoder.Code(inStream, outStream, inStream.Length, -1, progress, onEnd);
@@ -118,8 +118,8 @@ public class LZMAHelper
 	{
 		SevenZip.Compression.LZMA.Decoder decoder
 			= new SevenZip.Compression.LZMA.Decoder();
-		FileStream inStream = new FileStream(inpath, FileMode.Open);
-		FileStream outStream = new FileStream(outpath, FileMode.Create);
+		using FileStream inStream = new FileStream(inpath, FileMode.Open);
+		using FileStream outStream = new FileStream(outpath, FileMode.Create);
 		int propertieByte = 5;
 		byte[] properties = new byte[propertieByte];
 		inStream.Read(properties, 0, properties.Length);
