@@ -12,9 +12,8 @@ public class HUIUtils
     /// <returns></returns>
     public static float[] SplitNumToRange(int count)
     {
-        // count of 1 divides by zero, giving infinity and a single NaN point; count 4 gives 0,
-        // 1/3, 2/3, 1.
-        float value = 1f / (count - 1);
+        // count of 1 gives the single point 0; count 4 gives 0, 1/3, 2/3, 1.
+        float value = count > 1 ? 1f / (count - 1) : 0;
         float[] array = new float[count];
         for (int i = 0; i < array.Length; i++)
         {

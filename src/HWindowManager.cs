@@ -286,15 +286,10 @@ public class HWindowManager
     {
         Stack<HWindowBase> tempStack = new Stack<HWindowBase>();
         Queue<HWindowBase> disQueue = new Queue<HWindowBase>();
-        // The early return only happens when the stack is empty; a window that is absent from a
-        // non-empty stack reaches the Peek loops below, which pop until the stack is empty and
-        // then throw InvalidOperationException.
-        if (DataMap[UnityEngine.SceneManagement.SceneManager.GetActiveScene().name].windowStack.Count == 0)
+        // A window that is not on the stack, e.g. one already popped, leaves the stack as it is.
+        if (!DataMap[UnityEngine.SceneManagement.SceneManager.GetActiveScene().name].windowStack.Contains(window))
         {
-            if (!DataMap[UnityEngine.SceneManagement.SceneManager.GetActiveScene().name].windowStack.Contains(window))
-            {
-                return;
-            }
+            return;
         }
 
         switch (window.displayType)

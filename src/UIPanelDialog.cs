@@ -28,6 +28,7 @@ public class UIPanelDialog : UIPanel
 	}
 	public void ShowLoading()
 	{
+		base.StopAllCoroutines();
 		this.Display();
 		this.dialogBoard.SetActive(false);
 		this.text.gameObject.SetActive(false);
@@ -35,12 +36,13 @@ public class UIPanelDialog : UIPanel
 	}
 	public void ShowText(string text)
 	{
+		base.StopAllCoroutines();
 		this.Display();
 		this.imageLoad.SetActive(false);
 		this.dialogBoard.SetActive(false);
 		this.text.gameObject.SetActive(true);
 		this.text.text = text;
-		// Closes after 2 seconds; a timer from an earlier ShowText can close a later view early.
+		// Closes after 2 seconds, unless another view is shown first.
 		base.StartCoroutine(HTimer.Timing(2f, delegate
 		{
 			this.Shut();
@@ -48,6 +50,7 @@ public class UIPanelDialog : UIPanel
 	}
 	public void ShowDialog(string title, Action onClick)
 	{
+		base.StopAllCoroutines();
 		this.Display();
 		this.dialogBoard.SetActive(true);
 		this.imageLoad.SetActive(false);

@@ -191,19 +191,15 @@ public class UIToggleRoot : MonoBehaviour
     /// <param name="toggle"></param>
     public void OnToggleClickEvent(HUIToggle toggle)
     {
-        // Clicks that leave the highest selected index unchanged return early, so the min/max
-        // limits below are not enforced for them.
+        // Only a click that changes the highest selected index is reported; the min/max limits
+        // below hold for every click.
         if (lastSelectIndex != GetSelectIndex())
         {
             lastSelectIndex = GetSelectIndex();
-        }
-        else
-        {
-            return;
-        }
-        if (onToggleSelect != null)
-        {
-            onToggleSelect(lastSelectIndex);
+            if (onToggleSelect != null)
+            {
+                onToggleSelect(lastSelectIndex);
+            }
         }
         //限制点击选项
         //limit

@@ -143,7 +143,7 @@ public class UIViewPager : MonoBehaviour, IEndDragHandler, IDragHandler
             }
             else
             {
-                float value = points[currentIndex];
+                float value = points[points.Count - currentIndex - 1];
                 float move_distence = scrollView.verticalNormalizedPosition > value ? scrollView.verticalNormalizedPosition * (1 - damping) : scrollView.verticalNormalizedPosition * (1 + damping);
                 float target = HUIUtils.LimitDistence(move_distence, points.ToArray());
                 StartCoroutine(MoveScrollVertical(target));
@@ -226,9 +226,9 @@ public class UIViewPager : MonoBehaviour, IEndDragHandler, IDragHandler
         {
             scrollView.verticalNormalizedPosition = Mathf.Lerp(current, target, (Time.time - currentTime) * moveSpeed);
             int index = 0;
-            // Page index here is read from the horizontal position, not the vertical one.
-            float value = HUIUtils.LimitDistence(scrollView.horizontalNormalizedPosition, points.ToArray());
-            index = points.IndexOf(value);
+            // Pages count from the top, as in Move.
+            float value = HUIUtils.LimitDistence(scrollView.verticalNormalizedPosition, points.ToArray());
+            index = points.Count - points.IndexOf(value) - 1;
             OnPageMove(index, new Position(scrollView.horizontalNormalizedPosition, scrollView.verticalNormalizedPosition));
             if (Math.Abs(scrollView.verticalNormalizedPosition - target) < 0.003f)
             {
@@ -253,7 +253,7 @@ public class UIViewPager : MonoBehaviour, IEndDragHandler, IDragHandler
         else
         {
             float value = HUIUtils.LimitDistence(scrollView.verticalNormalizedPosition, points.ToArray());
-            index = points.IndexOf(value);
+            index = points.Count - points.IndexOf(value) - 1;
         }
         if (onPageMove != null)
         {

@@ -62,6 +62,14 @@ public class ControlTests : OnPageChangeListener
         Assert.Equal(new[] { false, false, true }, States(pager.uiToggleRoot));
         Assert.Equal(new[] { 1, 0 }, pager.GetAdjoinPage(0.4f));
         Assert.Equal(2, pager.GetLimitPage(0.9f));
+
+        pager.direction = UIViewPager.MoveDirection.Vertical;
+        pager.scrollView.verticalNormalizedPosition = 0;
+        Click(pager.uiToggleRoot, 0);
+        EngineLoop.Run(1.5f);
+        Assert.Equal(1f, pager.scrollView.verticalNormalizedPosition);
+        Assert.Equal(0, movedTo.Last());
+        Assert.Equal(new[] { true, false, false }, States(pager.uiToggleRoot));
     }
 
     [Fact]
@@ -85,6 +93,10 @@ public class ControlTests : OnPageChangeListener
         Assert.Equal(new[] { 1, 2, 1, 0 }, chosen);
         multi.SelectToggles(new[] { 0, 5 });
         Assert.Equal(new[] { 0, 1 }, multi.GetSelectIndexs());
+        Click(multi, 0);
+        Click(multi, 2);
+        Click(multi, 0);
+        Assert.Equal(new[] { false, true, true }, States(multi));
 
         Click(radio, 1);
         Assert.Equal(new[] { false, true }, States(radio));
@@ -144,6 +156,7 @@ public class ControlTests : OnPageChangeListener
     public void UtilsSplitPagesAndConvertPositions()
     {
         Assert.Equal(new[] { 0f, 1f / 3f, 2f / 3f, 1f }, HUIUtils.SplitNumToRange(4));
+        Assert.Equal(new[] { 0f }, HUIUtils.SplitNumToRange(1));
         Assert.Equal(0.5f, HUIUtils.LimitDistence(0.4f, new[] { 0f, 0.5f, 1f }));
 
         EngineLoop.Clear();

@@ -37,6 +37,7 @@ public class WindowTests
         Assert.Same(w[2], Manager.PeekWindow());
 
         Manager.PopWindow(w[1]);
+        Manager.PopWindow(w[1]);
         Assert.Equal(2, Manager.GetActiveWindowCount());
         Assert.Equal(2, Depth(w[2]));
         Assert.True(Manager.RemoveWindow("window1"));
