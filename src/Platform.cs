@@ -250,7 +250,7 @@ public class Platform : MonoBehaviour
             // Then a landing within 0.5 of the point's centre on x scores 2.
             if (dot == 0)
             {
-                if (Mathf.Abs(GameController.Instance.playerController.transform.localPosition.x) < 0.5f)
+                if (Mathf.Abs(point.InverseTransformPoint(GameController.Instance.playerController.transform.position).x) < 0.5f)
                 {
                     DataManager.Insatance.AddScore(2);
                 }
