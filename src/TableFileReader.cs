@@ -255,8 +255,6 @@ public class TableFileReader
     public bool EqualStr(string str0, string str1)
     {
         string log0 = string.Empty;
-        int index = 0;
-        char[] content1 = str0.ToCharArray();
         char[] content2 = str1.ToCharArray();
 
         for (int i = 0; i < content2.Length; i++)

@@ -18,6 +18,8 @@ public class UIPanelDialog : UIPanel
 	protected override void OnDisplay()
 	{
 		base.OnDisplay();
+		// Each view starts afresh, so an earlier text's timer can't shut it.
+		base.StopAllCoroutines();
 	}
 	public override void OnShut()
 	{
@@ -28,7 +30,6 @@ public class UIPanelDialog : UIPanel
 	}
 	public void ShowLoading()
 	{
-		base.StopAllCoroutines();
 		this.Display();
 		this.dialogBoard.SetActive(false);
 		this.text.gameObject.SetActive(false);
@@ -36,13 +37,12 @@ public class UIPanelDialog : UIPanel
 	}
 	public void ShowText(string text)
 	{
-		base.StopAllCoroutines();
 		this.Display();
 		this.imageLoad.SetActive(false);
 		this.dialogBoard.SetActive(false);
 		this.text.gameObject.SetActive(true);
 		this.text.text = text;
-		// Closes after 2 seconds, unless another view is shown first.
+		// Closes after 2 seconds, unless another view is shown first (OnDisplay stops the timer).
 		base.StartCoroutine(HTimer.Timing(2f, delegate
 		{
 			this.Shut();
@@ -50,7 +50,6 @@ public class UIPanelDialog : UIPanel
 	}
 	public void ShowDialog(string title, Action onClick)
 	{
-		base.StopAllCoroutines();
 		this.Display();
 		this.dialogBoard.SetActive(true);
 		this.imageLoad.SetActive(false);
