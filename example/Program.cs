@@ -83,7 +83,7 @@ public static class Program
     {
         GameController gc = scene.gameController;
         UIPanelGame game = scene.window.GetChildPanel<UIPanelGame>();
-        DataManager data = DataManager.Insatance;
+        DataManager data = DataManager.Instance;
         string text = string.Format("mode {0} ({1}) | score {2} | level {3} | best mode1 {4}, mode2 {5} | dead {6}\n",
             gc.gamemode, gc.gameStatus, game.textScore.text, game.textLevel.text,
             Saved("maxScore"), Saved("maxScore2"), Saved("deadCount"));
@@ -106,7 +106,7 @@ public static class Program
 
     private static string Saved(string key)
     {
-        string value = DataManager.Insatance.GetMateValue(key);
+        string value = DataManager.Instance.GetMateValue(key);
         return value == string.Empty ? "-" : value;
     }
 

@@ -8,17 +8,17 @@ using UnityEngine;
 /// </summary>
 public class DataManager
 {
-    private static DataManager insatance;
+    private static DataManager instance;
 
-    public static DataManager Insatance
+    public static DataManager Instance
     {
         get
         {
-            if (insatance == null)
+            if (instance == null)
             {
-                insatance = new DataManager();
+                instance = new DataManager();
             }
-            return insatance;
+            return instance;
         }
     }
 
@@ -28,8 +28,8 @@ public class DataManager
     /// <summary>Mode2's score.</summary>
     public int score2;
     public int level = 1;
-    public int rebrithCount;
-    public int deleycount;
+    public int rebirthCount;
+    public int delayCount;
 
     private string cachePath;
 
@@ -56,7 +56,7 @@ public class DataManager
         return mate == null ? string.Empty : mate.value;
     }
 
-    public void SaveMateVale(string key, string value)
+    public void SaveMateValue(string key, string value)
     {
         MateValue mate = playerData.mateValues.Find(v => v.key == key);
         if (mate == null)
@@ -115,7 +115,7 @@ public class DataManager
         score = 0;
         score2 = 0;
         level = 1;
-        deleycount = 0;
+        delayCount = 0;
         PlatformManager.Instance.ResetData();
         GamePanel().RestData();
     }
@@ -134,7 +134,7 @@ public class DataManager
     {
         int count;
         int.TryParse(GetMateValue(key), out count);
-        SaveMateVale(key, string.Empty + (count + 1));
+        SaveMateValue(key, string.Empty + (count + 1));
     }
 
     private UIPanelGame GamePanel()

@@ -56,7 +56,7 @@ public class GameController : MonoBehaviour
     {
         SDKManager.Instance.GoogleLogin();
         gameStatus = GameStatus.Normal;
-        if (!DataManager.Insatance.playerData.isNoAds)
+        if (!DataManager.Instance.playerData.isNoAds)
         {
             SDKManager.Instance.ShowBanner();
         }
@@ -107,9 +107,9 @@ public class GameController : MonoBehaviour
 
         // The "help" key marks the guide as seen, so the guide panel opens only on the first start
         // of either mode.
-        if (!DataManager.Insatance.HasMateValue("help"))
+        if (!DataManager.Instance.HasMateValue("help"))
         {
-            DataManager.Insatance.SaveMateVale("help", "ye");
+            DataManager.Instance.SaveMateValue("help", "ye");
             HWindowManager.Instance.GetWindow("Canvas_Controller").GetChildPanel<UIPanelGUID>().Display();
         }
     }
@@ -131,9 +131,9 @@ public class GameController : MonoBehaviour
             }
         }));
 
-        if (!DataManager.Insatance.HasMateValue("help"))
+        if (!DataManager.Instance.HasMateValue("help"))
         {
-            DataManager.Insatance.SaveMateVale("help", "ye");
+            DataManager.Instance.SaveMateValue("help", "ye");
             HWindowManager.Instance.GetWindow("Canvas_Controller").GetChildPanel<UIPanelGUID>().Display();
         }
     }
@@ -141,7 +141,7 @@ public class GameController : MonoBehaviour
     public void ClearGame()
     {
         PlatformManager.Instance.DestroyAllPlatforms();
-        DataManager.Insatance.ResetData();
+        DataManager.Instance.ResetData();
         playerController.gameObject.SetActive(false);
         SDKManager.Instance.ShowInterstitial();
     }
@@ -180,7 +180,7 @@ public class GameController : MonoBehaviour
         }
         InitBackground();
         // Clearing the revive count here gives every new round one revive again.
-        DataManager.Insatance.rebrithCount = 0;
+        DataManager.Instance.rebirthCount = 0;
         if (controllerListener!=null)
         {
             controllerListener.OnStartGame(mode);
@@ -201,7 +201,7 @@ public class GameController : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        CheckGmaeOver();
+        CheckGameOver();
         // While isJump is false (mid-flight, or between leaving one platform and landing), release
         // and hold do nothing.
         if (!isJump)
@@ -274,17 +274,17 @@ public class GameController : MonoBehaviour
         Vector3 camPos = Camera.main.transform.position;
         // The target puts the camera 2 units above the platform. Example: camera y 0, platform y 3
         // gives a rise of 5 over 0.5 seconds.
-        float heigth = y - camPos.y + 2.0f;
+        float height = y - camPos.y + 2.0f;
         StartCoroutine(HTimer.InTimingPa(0.5f, delegate (float t)
         {
             // The camera z is set to -10 here, while RestartGame uses -13.1.
-            Camera.main.transform.position = new Vector3(camPos.x, (camPos.y + heigth * t / 0.5f), -10f);
+            Camera.main.transform.position = new Vector3(camPos.x, (camPos.y + height * t / 0.5f), -10f);
         }, delegate
         {
         }));
     }
 
-    void CheckGmaeOver()
+    void CheckGameOver()
     {
         if (!isPlay)
         {
@@ -304,19 +304,19 @@ public class GameController : MonoBehaviour
     /// </summary>
     void CalScore1()
     {
-        string v = DataManager.Insatance.GetMateValue("maxScore");
+        string v = DataManager.Instance.GetMateValue("maxScore");
         if (v != string.Empty)
         {
             int count = int.Parse(v);
-            if (DataManager.Insatance.score > count)
+            if (DataManager.Instance.score > count)
             {
-                DataManager.Insatance.SaveMateVale("maxScore", string.Empty + DataManager.Insatance.score);
+                DataManager.Instance.SaveMateValue("maxScore", string.Empty + DataManager.Instance.score);
             }
         }
         else
         {
-            DataManager.Insatance.SaveMateVale("maxScore", string.Empty + DataManager.Insatance.score);
-            Debug.Log("保持记录  " + DataManager.Insatance.score);
+            DataManager.Instance.SaveMateValue("maxScore", string.Empty + DataManager.Instance.score);
+            Debug.Log("保持记录  " + DataManager.Instance.score);
         }
     }
     /// <summary>
@@ -324,20 +324,20 @@ public class GameController : MonoBehaviour
     /// </summary>
     void CalScore2()
     {
-        string v = DataManager.Insatance.GetMateValue("maxScore2");
+        string v = DataManager.Instance.GetMateValue("maxScore2");
         if (v != string.Empty)
         {
             int count = int.Parse(v);
-            if (DataManager.Insatance.score2 > count)
+            if (DataManager.Instance.score2 > count)
             {
-                DataManager.Insatance.SaveMateVale("maxScore2", string.Empty + DataManager.Insatance.score2);
+                DataManager.Instance.SaveMateValue("maxScore2", string.Empty + DataManager.Instance.score2);
             }
         }
         else
         {
-            DataManager.Insatance.SaveMateVale("maxScore2", string.Empty + DataManager.Insatance.score2);
+            DataManager.Instance.SaveMateValue("maxScore2", string.Empty + DataManager.Instance.score2);
 
-            Debug.Log("保持记录  " + DataManager.Insatance.score2);
+            Debug.Log("保持记录  " + DataManager.Instance.score2);
         }
     }
 
@@ -346,8 +346,8 @@ public class GameController : MonoBehaviour
         isPlay = false;
         playerController.isMove = false;
         // The score posted to the leaderboard matches the mode: score for Mode1, score2 otherwise.
-        SDKManager.Instance.Post2Leaderboard(gamemode == GameMode.Mode1 ? DataManager.Insatance.score : DataManager.Insatance.score2,gamemode);
-        DataManager.Insatance.AddDeadCount();
+        SDKManager.Instance.Post2Leaderboard(gamemode == GameMode.Mode1 ? DataManager.Instance.score : DataManager.Instance.score2,gamemode);
+        DataManager.Instance.AddDeadCount();
         if (gamemode ==GameMode.Mode1)
         {
             CalScore1();
@@ -357,7 +357,7 @@ public class GameController : MonoBehaviour
             CalScore2();
         }
         playerController.autoMoveCount = 0;
-        DataManager.Insatance.deleycount = 0;
+        DataManager.Instance.delayCount = 0;
 
         playerController.OnDead();
         AudioManager.Instance.PlayAudioClip("sound_fail", 0.3f);
@@ -381,7 +381,7 @@ public class GameController : MonoBehaviour
             }
             // With revive count 0 the revive panel is shown; after one revive it is 1, so the
             // final panel shows and the round is cleared.
-            if (DataManager.Insatance.rebrithCount == 0) { HWindowManager.Instance.GetWindow("Canvas_Controller").GetChildPanel<UIPanelGameOver>().Display(); } else { HWindowManager.Instance.GetWindow("Canvas_Controller").GetChildPanel<UIPanelOver>().Display(); ClearGame(); }
+            if (DataManager.Instance.rebirthCount == 0) { HWindowManager.Instance.GetWindow("Canvas_Controller").GetChildPanel<UIPanelGameOver>().Display(); } else { HWindowManager.Instance.GetWindow("Canvas_Controller").GetChildPanel<UIPanelOver>().Display(); ClearGame(); }
         }));
 
     }
@@ -408,7 +408,7 @@ public class GameController : MonoBehaviour
         isPlay = true;
         // isMove is cleared so the player stays still until the next dash.
         playerController.isMove = false;
-        DataManager.Insatance.rebrithCount = 1;
+        DataManager.Instance.rebirthCount = 1;
     }
 
     private void InitBackground()

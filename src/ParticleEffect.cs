@@ -35,15 +35,15 @@ public class ParticleEffect : MonoBehaviour
         {
             // This call is needed: the first 30 particles are created and pooled here, so the
             // InitEffect call after it can take one back out.
-            CreatePariclesEffect();
+            CreateParticlesEffect();
             InitEffect();
         }
     }
 
-    void InitStarParicles()
+    void InitStarParticles()
     {
     }
-    #region Particles
+    #region Stars
     GameObject CreateStarEffect()
     {
         GameObject particle = null;
@@ -92,7 +92,7 @@ public class ParticleEffect : MonoBehaviour
     #endregion
 
     #region Particles
-    GameObject CreatePariclesEffect()
+    GameObject CreateParticlesEffect()
     {
         GameObject particle = null;
         if (objectPool.HasNext())
@@ -109,7 +109,7 @@ public class ParticleEffect : MonoBehaviour
 
     void InitEffect()
     {
-        GameObject particle = CreatePariclesEffect();
+        GameObject particle = CreateParticlesEffect();
         particle.SetActive(true);
         particle.transform.SetParent(this.transform);
         particle.GetComponent<RectTransform>().localScale = Vector3.one;

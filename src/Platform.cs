@@ -26,7 +26,7 @@ public class Platform : MonoBehaviour
     private Vector2 DotRange;
     public float pointSpeed = 1f;
     public Vector3 direct = Vector3.back;
-    private bool isFristEnter = true;
+    private bool isFirstEnter = true;
 
 	// Use this for initialization
 	protected virtual void Start () {
@@ -207,7 +207,7 @@ public class Platform : MonoBehaviour
 
     protected virtual void OnPlayerEnter()
     {
-        DataManager.Insatance.deleycount = 0;
+        DataManager.Instance.delayCount = 0;
         CalScore();
         // The player is attached to the pointer before the camera moves, so it turns along with
         // the pointer.
@@ -235,8 +235,8 @@ public class Platform : MonoBehaviour
 
     void CalScore()
     {
-        // Only the first landing on a platform scores; after that isFristEnter stays false.
-        if (isFristEnter)
+        // Only the first landing on a platform scores; after that isFirstEnter stays false.
+        if (isFirstEnter)
         {
 
             Platform p = PlatformManager.Instance.GetNearDestroyPlatform();
@@ -245,18 +245,18 @@ public class Platform : MonoBehaviour
             {
                 dot = Vector3.Dot(p.GetDirection().normalized, Vector3.right);
             }
-            isFristEnter = false;
+            isFirstEnter = false;
             // A dot of exactly 0 means there was no earlier platform, or it pointed straight up.
             // Then a landing within 0.5 of the point's centre on x scores 2.
             if (dot == 0)
             {
                 if (Mathf.Abs(point.InverseTransformPoint(GameController.Instance.playerController.transform.position).x) < 0.5f)
                 {
-                    DataManager.Insatance.AddScore(2);
+                    DataManager.Instance.AddScore(2);
                 }
                 else
                 {
-                    DataManager.Insatance.AddScore(1);
+                    DataManager.Instance.AddScore(1);
                 }
             }
             else
@@ -266,11 +266,11 @@ public class Platform : MonoBehaviour
                 float max = (p.DotRange.y - p.DotRange.x) / 3f;
                 if (dot> (p.DotRange.x+max)&& dot < (p.DotRange.y - max))
                 {
-                    DataManager.Insatance.AddScore(2);
+                    DataManager.Instance.AddScore(2);
                 }
                 else
                 {
-                    DataManager.Insatance.AddScore(1);
+                    DataManager.Instance.AddScore(1);
                 }
             }
           

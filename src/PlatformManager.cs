@@ -15,7 +15,7 @@ public class PlatformManager : MonoBehaviour
     public float offsetY = 5f;
     public GameMode gameMode;
     private Queue<GameObject> platformQueue = new Queue<GameObject>();
-    private Queue<GameObject> destoryQueue = new Queue<GameObject>();
+    private Queue<GameObject> destroyQueue = new Queue<GameObject>();
     private Queue<GameObject> itemQueue = new Queue<GameObject>();
 
     private int platformCount;
@@ -104,12 +104,12 @@ public class PlatformManager : MonoBehaviour
                 nextPlatformPos = new Vector3(x == 0 ? Random.Range(rangeRandom.x, rangeRandom.y) : x, nearPlatformPos.y + offsetY * platformQueue.Count, 1);
                 break;
             case GameMode.Mode2:
-                float x2 = x == 0 ? Random.Range(rangeRandom.x, rangeRandom.y) : x;
-                float x3 = Mathf.Clamp(Mathf.Abs(x2), 0.8f, 2f);
-                float x4 = GetFrontPlatform().transform.position.x;
+                float randomX = x == 0 ? Random.Range(rangeRandom.x, rangeRandom.y) : x;
+                float clampedX = Mathf.Clamp(Mathf.Abs(randomX), 0.8f, 2f);
+                float frontX = GetFrontPlatform().transform.position.x;
                 // Mode2 keeps |x| between 0.8 and 2 and flips the side when the new x is within
                 // 0.6 of the newest platform, so two platforms never stack almost vertically.
-                float finalx = Mathf.Abs(x3 - x4) <= 0.6f ? -1f * x3 : x3;
+                float finalx = Mathf.Abs(clampedX - frontX) <= 0.6f ? -1f * clampedX : clampedX;
                 nextPlatformPos = new Vector3(finalx, nearPlatformPos.y + offsetY * platformQueue.Count, 1);
                 break;
         }
@@ -129,7 +129,7 @@ public class PlatformManager : MonoBehaviour
         if (progress != lastprogress)
         {
             lastprogress = progress;
-            DataManager.Insatance.SetLevel(progress);
+            DataManager.Instance.SetLevel(progress);
             if (progress > 20 && progress % 3 == 0 && platformRotateSpeed < 210f)
             {
                 platformRotateSpeed += 5f;
@@ -153,20 +153,20 @@ public class PlatformManager : MonoBehaviour
             else
             {
                 int x = Random.Range(0, 100);
-                int type2 = x < 5 ? 2 : 1;
-                if (type2 == 2)
+                int nextType = x < 5 ? 2 : 1;
+                if (nextType == 2)
                 {
                     // A type 2 run makes 2 to 5 platforms, since the upper bound of the int
                     // Random.Range is excluded, yet it adds only one to platformCount.
                     int n = Random.Range(2, 6);
                     for (int i = 0; i < n; i++)
                     {
-                        CreatePlatform(GenNextPos(), platformScale * 0.8f, rotateSpeed, type2);
+                        CreatePlatform(GenNextPos(), platformScale * 0.8f, rotateSpeed, nextType);
                     }
                     CalProgress(platformCount++);
                     return;
                 }
-                item = CreatePlatform(nextPlatformPos, platformScale, rotateSpeed, type2);
+                item = CreatePlatform(nextPlatformPos, platformScale, rotateSpeed, nextType);
             }
             return;
         }
@@ -186,18 +186,18 @@ public class PlatformManager : MonoBehaviour
             // and the rest type 0; both terms stop at 40.
             float a = Mathf.Clamp(10 + (progress - 5) * 0.25f, 0, 40);
             float b = Mathf.Clamp(15 + (progress - 5) * 0.5f, 0, 40);
-            int type2 = x < a ? 1 : x < a + b ? 2 : 0;
-            if (type2 == 2)
+            int nextType = x < a ? 1 : x < a + b ? 2 : 0;
+            if (nextType == 2)
             {
                 int n = Random.Range(2, 6);
                 for (int i = 0; i < n; i++)
                 {
-                    CreatePlatform(GenNextPos(), platformScale * 0.8f, rotateSpeed, type2);
+                    CreatePlatform(GenNextPos(), platformScale * 0.8f, rotateSpeed, nextType);
                 }
                 CalProgress(platformCount++);
                 return;
             }
-            item = CreatePlatform(nextPlatformPos, platformScale, rotateSpeed, type2);
+            item = CreatePlatform(nextPlatformPos, platformScale, rotateSpeed, nextType);
         }
 
 
@@ -275,22 +275,22 @@ public class PlatformManager : MonoBehaviour
     public Platform GetNearDestroyPlatform()
     {
         Platform platform = null;
-        if (destoryQueue.Count > 0)
+        if (destroyQueue.Count > 0)
         {
-            platform = destoryQueue.ToList()[destoryQueue.Count - 1].GetComponent<Platform>();
+            platform = destroyQueue.ToList()[destroyQueue.Count - 1].GetComponent<Platform>();
         }
         return platform;
     }
 
     public void RemoveNearPlatform()
     {
-        // The last three passed platforms are kept in destoryQueue, so GetNearDestroyPlatform has
+        // The last three passed platforms are kept in destroyQueue, so GetNearDestroyPlatform has
         // the most recent one, and older ones are recycled.
-        destoryQueue.Enqueue(platformQueue.Dequeue());
-        if (destoryQueue.Count > 3)
+        destroyQueue.Enqueue(platformQueue.Dequeue());
+        if (destroyQueue.Count > 3)
         {
-            destoryQueue.Peek().GetComponent<Platform>().OnRecycle();
-            Destroy(destoryQueue.Dequeue());
+            destroyQueue.Peek().GetComponent<Platform>().OnRecycle();
+            Destroy(destroyQueue.Dequeue());
         }
         // Each removal creates one new platform, so the queue keeps its length; a type 2 run makes
         // it grow.
@@ -331,10 +331,10 @@ public class PlatformManager : MonoBehaviour
             platformQueue.Peek().GetComponent<Platform>().OnRecycle();
             Destroy(platformQueue.Dequeue());
         }
-        while (destoryQueue.Count > 0)
+        while (destroyQueue.Count > 0)
         {
-            destoryQueue.Peek().GetComponent<Platform>().OnRecycle();
-            Destroy(destoryQueue.Dequeue());
+            destroyQueue.Peek().GetComponent<Platform>().OnRecycle();
+            Destroy(destroyQueue.Dequeue());
         }
         while (itemQueue.Count > 0)
         {

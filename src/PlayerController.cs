@@ -82,14 +82,14 @@ public class PlayerController : MonoBehaviour
         // again.
         playerSprite.enabled = false;
         tail.SetActive(false);
-        lightfront.gameObject.SetActive(false);
+        lightfront.SetActive(false);
     }
 
     public void OnRebirth()
     {
         playerSprite.enabled = true;
         tail.SetActive(true);
-        lightfront.gameObject.SetActive(true);
+        lightfront.SetActive(true);
     }
 
     public void ChangeColor(bool isshow)

@@ -55,7 +55,7 @@ public class SDKManager
     /// </summary>
     public void ShowInterstitial()
     {
-        if (!DataManager.Insatance.playerData.isNoAds)
+        if (!DataManager.Instance.playerData.isNoAds)
         {
             Advertisement.Show(VideoPlacement);
         }

@@ -17,19 +17,19 @@ public class UIController : MonoBehaviour, IGameControllerListener
 
         // On success the flag is saved and the ad buttons are hidden at once; Start also hides
         // them on later launches from the saved flag.
-        this.iapbutton.onPurchaseComplete.AddListener(delegate (Product v)
+        this.iapbutton.onPurchaseComplete.AddListener(delegate (Product product)
         {
             this.OnPurchaseSucessNoAds();
             this.HideAdsButtons();
         });
-        this.iapbutton.onPurchaseFailed.AddListener(delegate (Product v1, PurchaseFailureReason v2)
+        this.iapbutton.onPurchaseFailed.AddListener(delegate (Product product, PurchaseFailureReason reason)
         {
             this.OnPurchaseFailedNoAds();
         });
 
         GameController.Instance.SetControllerListener(this);
         this.SetMainColor();
-        if (DataManager.Insatance.playerData.isNoAds)
+        if (DataManager.Instance.playerData.isNoAds)
 		{
 			this.HideAdsButtons();
 		}
@@ -41,10 +41,6 @@ public class UIController : MonoBehaviour, IGameControllerListener
         CodelessIAPStoreListener.Instance.OnRestoring = new Action(this.OnPurchaseSucessNoAds);
     }
 
-	public UIController ()
-	{
-		
-    }
     public void Test()
     {
 
@@ -95,9 +91,9 @@ public class UIController : MonoBehaviour, IGameControllerListener
 
 	public void GoOnGame()
 	{
-		// A no-ads player skips the video only when rebrithCount is zero; otherwise a revive still
+		// A no-ads player skips the video only when rebirthCount is zero; otherwise a revive still
 		// requires a finished rewarded video.
-		if (DataManager.Insatance.playerData.isNoAds && DataManager.Insatance.rebrithCount == 0)
+		if (DataManager.Instance.playerData.isNoAds && DataManager.Instance.rebirthCount == 0)
 		{
 			GameController.Instance.GoOnGame();
 			return;
@@ -114,7 +110,7 @@ public class UIController : MonoBehaviour, IGameControllerListener
 				{
 					GameController.Instance.GoOnGame();
 				}));
-				DataManager.Insatance.AddReviveCount();
+				DataManager.Instance.AddReviveCount();
 				Debug.Log("Video completed - Offer a reward to the player");
 				return;
 			}
@@ -137,8 +133,8 @@ public class UIController : MonoBehaviour, IGameControllerListener
     {
         SDKManager.Instance.RemoveBanner();
         // Saved right away so a restart keeps the no-ads state.
-        DataManager.Insatance.playerData.isNoAds = true;
-        DataManager.Insatance.SaveCache();
+        DataManager.Instance.playerData.isNoAds = true;
+        DataManager.Instance.SaveCache();
         Debug.Log("----------------->支付成功??>>>>");
     }
 

@@ -9,14 +9,11 @@ public class UIPanelGUID : UIPanel
 	private bool enterGuid3;
 	private bool checkclick;
 	private int count;
-	public UIPanelGUID()
-	{
-	}
 	protected override void OnCreate()
 	{
 		base.OnCreate();
 		// The saved "guid" value marks the tutorial as already entered, so it is not shown again.
-		if (DataManager.Insatance.HasMateValue("guid"))
+		if (DataManager.Instance.HasMateValue("guid"))
 		{
 			this.enterGuid = true;
 		}
@@ -29,7 +26,7 @@ public class UIPanelGUID : UIPanel
 			this.checkclick = false;
 			this.enterGuid = true;
 			this.textTips.gameObject.SetActive(false);
-			DataManager.Insatance.SaveMateVale("guid", "ye");
+			DataManager.Instance.SaveMateValue("guid", "ye");
 			base.Shut();
 		}
 	}

@@ -28,13 +28,13 @@ public class UIPanelGame : UIPanel
 		{
             // The step is 0.5 / addScore, so adding 50 points ticks every 0.01 s; when addScore is
             // zero the step is infinite.
-            base.StartCoroutine(HTimer.IntervalTiming(0.6f, 0.5f / ((addScore * 1f)), delegate ()
+            base.StartCoroutine(HTimer.IntervalTiming(0.6f, 0.5f / addScore, delegate ()
             {
                 this.textScore.text = string.Empty + (++currentScore);
             }, delegate
             {
                 // 加分完成时修正一次数值
-                this.textScore.text = ((int)GameController.Instance.gamemode == 0) ? DataManager.Insatance.score + string.Empty :  DataManager.Insatance.score2 + string.Empty;
+                this.textScore.text = (GameController.Instance.gamemode == GameMode.Mode1) ? DataManager.Instance.score + string.Empty :  DataManager.Instance.score2 + string.Empty;
             }));
         }));
 	}

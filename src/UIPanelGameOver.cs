@@ -8,7 +8,7 @@ public class UIPanelGameOver : UIPanel
 	{
         base.OnDisplay();
         // Only switches to spriteOk; it never switches back to the other sprite.
-        if (DataManager.Insatance.playerData.isNoAds)
+        if (DataManager.Instance.playerData.isNoAds)
 		{
 			this.imgOK.sprite = this.spriteOk;
 		}

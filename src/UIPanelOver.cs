@@ -8,7 +8,7 @@ public class UIPanelOver : UIPanel
     protected override void OnDisplay()
     {
         base.OnDisplay();
-        this.textScore.text = string.Empty + (GameController.Instance.gamemode == GameMode.Mode1 ? DataManager.Insatance.score : DataManager.Insatance.score2);
+        this.textScore.text = string.Empty + (GameController.Instance.gamemode == GameMode.Mode1 ? DataManager.Instance.score : DataManager.Instance.score2);
     }
 
     public Text textScore;

@@ -9,7 +9,7 @@ static class GameHelper
     public static GameScene NewGame(bool keepSaves = false)
     {
         if (!keepSaves) File.Delete(Application.persistentDataPath + "/PlayerData.bytes");
-        typeof(DataManager).GetField("insatance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        typeof(DataManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         BerryObjectPool.DestroyAllObjectPool();
         GameScene scene = GameScene.Build(7);
         EngineLoop.Run(0.1f);

@@ -6,10 +6,10 @@ using UnityEngine.UI;
 using Xunit;
 using static GameHelper;
 
-/// <summary>The game's jobs, played through the console host's own input.</summary>
+/// <summary>What a player does, played through the console host's own input.</summary>
 public class GameTests
 {
-    private static DataManager Data { get { return DataManager.Insatance; } }
+    private static DataManager Data { get { return DataManager.Instance; } }
 
     [Fact]
     public void BothModesStartFromTheMenuButtons()
@@ -100,7 +100,7 @@ public class GameTests
         Play(scene, "revive");
         Assert.False(scene.window.GetChildPanel<UIPanelGameOver>().gameObject.activeSelf);
         Assert.Same(PlatformManager.Instance.GetNearPlatform(), PlatformUnderPlayer(scene));
-        Assert.Equal(1, Data.rebrithCount);
+        Assert.Equal(1, Data.rebirthCount);
         Assert.Equal("1", Data.GetMateValue("reviveCount"));
 
         DashOffTarget(scene);
@@ -128,7 +128,7 @@ public class GameTests
         Assert.Equal(ChartManager.Instance.GetTextByID("10011"), dialog.text.text);
         Assert.True(dialog.text.gameObject.activeInHierarchy);
         Assert.Null(scene.player.transform.parent);
-        Assert.Equal(0, Data.rebrithCount);
+        Assert.Equal(0, Data.rebirthCount);
         Play(scene, "wait 2");
         Assert.False(dialog.gameObject.activeSelf);
     }
@@ -141,7 +141,7 @@ public class GameTests
         Play(scene, "status revive", "mode1", "release");
         DashOffTarget(scene);
         scene.reviveButton.OnPointerClick(null);
-        Assert.Equal(1, Data.rebrithCount);
+        Assert.Equal(1, Data.rebirthCount);
         Assert.Equal(string.Empty, Data.GetMateValue("reviveCount"));
     }
 
@@ -229,7 +229,7 @@ public class GameTests
     }
 }
 
-/// <summary>The rules the game's jobs rest on.</summary>
+/// <summary>The rules the game rests on.</summary>
 public class GameRuleTests
 {
     [Fact]
@@ -245,7 +245,7 @@ public class GameRuleTests
 
         Play(scene, "release");
         Assert.False(guide.gameObject.activeSelf);
-        Assert.True(DataManager.Insatance.HasMateValue("guid"));
+        Assert.True(DataManager.Instance.HasMateValue("guid"));
         guide.StartGUID2();
         Assert.False(guide.textTips.gameObject.activeSelf);
     }
@@ -254,7 +254,7 @@ public class GameRuleTests
     public void AnAimInTheMiddleThirdScoresTwoAndTheBestIsKeptUntilBeaten()
     {
         GameScene scene = NewGame();
-        DataManager.Insatance.SaveMateVale("maxScore2", "10");
+        DataManager.Instance.SaveMateValue("maxScore2", "10");
         Play(scene, "mode2", "release");
         Platform platform = PlatformUnderPlayer(scene);
         Platform next = PlatformManager.Instance.GetNextPlatform();
@@ -269,10 +269,10 @@ public class GameRuleTests
             EngineLoop.Step();
         }
         Play(scene, "release");
-        Assert.Equal(4, DataManager.Insatance.score2);
+        Assert.Equal(4, DataManager.Instance.score2);
 
         DashOffTarget(scene);
-        Assert.Equal("10", DataManager.Insatance.GetMateValue("maxScore2"));
+        Assert.Equal("10", DataManager.Instance.GetMateValue("maxScore2"));
     }
 
     [Fact]

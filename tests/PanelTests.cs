@@ -41,7 +41,7 @@ public class PanelTests
         Play(scene, "mode1");
         UIPanelGame game = scene.window.GetChildPanel<UIPanelGame>();
         UIPanel tip = scene.window.GetChildPanel("UIPanelScore");
-        DataManager.Insatance.score = 5;
+        DataManager.Instance.score = 5;
         game.SetScore(5, 3, true);
         Assert.True(tip.gameObject.activeSelf);
         Text[] texts = tip.GetComponentsInChildren<Text>();
