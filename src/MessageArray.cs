@@ -47,7 +47,7 @@ public class MessageArray
             array[index] = value;
         }
     }
-    private void CheckValteType(object value)
+    private void CheckValueType(object value)
     {
         if (array.Count > 0)
         {
@@ -80,7 +80,7 @@ public class MessageArray
             // The first nested array makes generics "List".
             generics = MessageBaseType.List;
         }
-        CheckValteType(value);
+        CheckValueType(value);
         array.Add(value);
     }
 
@@ -91,7 +91,7 @@ public class MessageArray
             // The first struct's message name becomes generics.
             generics = value.messageType.messageName;
         }
-        CheckValteType(value);
+        CheckValueType(value);
         array.Add(value);
     }
     public MessageArray GetMessageArray(int index)

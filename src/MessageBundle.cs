@@ -30,7 +30,7 @@ public abstract class AMessageStruct
     public abstract short GetShort(string name);
     public abstract List<T> GetList<T>(string name);
     public abstract object GetList(string name);
-    public abstract MessageStruct GetMessageStruce(string name);
+    public abstract MessageStruct GetMessageStruct(string name);
 }
 /// <summary>
 /// These literals must match the type names in message definitions. PushBytes and
@@ -86,7 +86,7 @@ public class MessageBundle:MessageData
     /// </summary>
     public MessageStruct CreateMessageStruct(string message)
     {
-        mMessageStruct = new MessageStruct(MessageLoader.GetMessgeStruct(message));
+        mMessageStruct = new MessageStruct(MessageLoader.GetMessageStruct(message));
         return mMessageStruct;
     }
 
@@ -118,7 +118,7 @@ public class MessageBundle:MessageData
         for (int i = 0; i < messageArray.Count; i++)
         {
 
-            PustBaseType(messageArray[i], messageArray.generics);
+            PushBaseType(messageArray[i], messageArray.generics);
         }
 
     }
@@ -155,7 +155,7 @@ public class MessageBundle:MessageData
                     AddShort(messageStruct.GetShort(keys[i]));
                     break;
                 // A List field is a short count followed by elements of the parameter's registered
-                // generic type. GetGenerice throws MessageParserException when none was
+                // generic type. GetGenerics throws MessageParserException when none was
                 // registered.
                 case "List":
 
@@ -164,19 +164,19 @@ public class MessageBundle:MessageData
 
                     for (int j = 0; j < ms.Count; j++)
                     {
-                        PustBaseType(ms[j],messageStruct.messageType.GetGenerice( keys[i]));
+                        PushBaseType(ms[j],messageStruct.messageType.GetGenerics( keys[i]));
                     }
 
                     break;
                 // Any other type name is a nested struct, written inline with no length or marker.
                 default:
-                    PushBytes(messageStruct.GetMessageStruce(keys[i]));
+                    PushBytes(messageStruct.GetMessageStruct(keys[i]));
                     break;
             }
         }
     }
 
-    private void PustBaseType(object data,string type)
+    private void PushBaseType(object data,string type)
     {
         switch (type)
         {
@@ -213,7 +213,7 @@ public class MessageBundle:MessageData
     /// </summary>
     public MessageStruct PacketMessageStruct(string structName)
     {
-        MessageStruct mstruct = new MessageStruct(MessageLoader.GetMessgeStruct(structName));
+        MessageStruct mstruct = new MessageStruct(MessageLoader.GetMessageStruct(structName));
         PacketMessageStruct(mstruct);
         return mstruct;
     }
@@ -246,9 +246,9 @@ public class MessageBundle:MessageData
                     mstruct.PutShort(keys[i], GetShort());
                     break;
                 case "List":
-                    string generice = mstruct.messageType.GetGenerice(keys[i]);
+                    string generics = mstruct.messageType.GetGenerics(keys[i]);
 
-                    MessageArray ms = PacketMessageArray(generice);
+                    MessageArray ms = PacketMessageArray(generics);
                     mstruct.PutMessageArray(keys[i], ms);
                     break;
                 default:
@@ -256,7 +256,7 @@ public class MessageBundle:MessageData
                     // The type name must be a registered definition, otherwise this throws. The
                     // nested struct is attached before it is filled; filling it afterwards still
                     // updates the same object.
-                    MessageCacheType mct = MessageLoader.GetMessgeStruct(type);
+                    MessageCacheType mct = MessageLoader.GetMessageStruct(type);
 
                     if (mct != null)
                     {
@@ -291,17 +291,17 @@ public class MessageBundle:MessageData
         return messageStruct;
     }
 
-    public MessageArray PacketMessageArray(string generice)
+    public MessageArray PacketMessageArray(string generics)
     {
 
         // A zero or negative count reads no elements.
         int len = GetShort();
 
-        MessageArray ms = MessageArray.CreateMessageArray(generice);
+        MessageArray ms = MessageArray.CreateMessageArray(generics);
 
         for (int i = 0; i < len; i++)
         {
-            switch (generice)
+            switch (generics)
             {
                 case "int":
                     ms.AddInt(GetInt());
@@ -324,9 +324,9 @@ public class MessageBundle:MessageData
                 case "List":
                     break;
                 default:
-                    // Each element is a fresh struct of the definition named by generice, read
+                    // Each element is a fresh struct of the definition named by generics, read
                     // inline.
-                    ms.AddMessageStruct(PacketMessageStruct(generice));
+                    ms.AddMessageStruct(PacketMessageStruct(generics));
                     
                     break;
             }
@@ -336,9 +336,9 @@ public class MessageBundle:MessageData
 
     }
 
-    private void PacketBaseData(AMessageStruct mStruct, string generice, string parameter)
+    private void PacketBaseData(AMessageStruct mStruct, string generics, string parameter)
     {
-        switch (generice)
+        switch (generics)
         {
             case "int":
                 mStruct.PutInt(parameter, GetInt());
@@ -399,7 +399,7 @@ public class MessageCacheType
         }
     }
 
-    public string GetGenerice(string parameter)
+    public string GetGenerics(string parameter)
     {
        if(genericsMap.ContainsKey(parameter))
         {

@@ -112,7 +112,7 @@ public class MessageData  {
     }
 
     //获得数据头的第二个字节
-    public byte GetBerryOpreation()
+    public byte GetBerryOperation()
     {
         return this.data[1];
     }
@@ -224,7 +224,7 @@ public class MessageData  {
                     f.SetValue(bean, value);
             } else if (type == typeof(Single)) {
                     float value = GetFloat();
-                    f.SetValue(bean, (Single)value);
+                    f.SetValue(bean, value);
             } else if (type == typeof(bool)) {
                     f.SetValue(bean, getBoolean());
             } else if (type == typeof(byte)) {
@@ -234,7 +234,7 @@ public class MessageData  {
                    // A list field gets a new list, filled from a short count prefix followed by
                    // that many elements.
                    var value = Activator.CreateInstance(type);
-                    Pakcet2Object(value);
+                    Packet2Object(value);
                     f.SetValue(bean, value);
             } else {
                     // Any other field type needs a public parameterless constructor for Activator,
@@ -269,7 +269,7 @@ public class MessageData  {
             } else if (type == typeof(Single)) {
                 float value = GetFloat();
                 Debug.Log(value);
-                f.SetValue(bean, (Single)value);
+                f.SetValue(bean, value);
             } else if (type == typeof(bool)) {
                 f.SetValue(bean, getBoolean());
             } else if (type == typeof(byte)) {
@@ -277,7 +277,7 @@ public class MessageData  {
                 f.SetValue(bean, value);
             } else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) {
                 var value = Activator.CreateInstance(type);
-                Pakcet2Object(value);
+                Packet2Object(value);
                 f.SetValue(bean, value);
             } else {
                 object value = Activator.CreateInstance(type);
@@ -349,7 +349,7 @@ public class MessageData  {
             }
             else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
             {
-                Pakcet2Object(value);
+                Packet2Object(value);
             }
             else if(!type.IsPrimitive)
             {
@@ -361,7 +361,7 @@ public class MessageData  {
     }
 
  
-    public void Pakcet2Object(object obj)
+    public void Packet2Object(object obj)
     {
         Type type = obj.GetType();
         if (TypeofBaseType(type))
@@ -388,7 +388,7 @@ public class MessageData  {
                         packetBaseType(ref value);
                     }else if(DataType.IsGenericType && DataType.GetGenericTypeDefinition() == typeof(List<>))
                     {
-                        Pakcet2Object(value);               
+                        Packet2Object(value);               
                     }else if(!type.IsPrimitive)
                     {
                         Packet2Bean(value);
@@ -405,7 +405,7 @@ public class MessageData  {
     /// A bean is returned once filled. A list is filled in place and base types only consume bytes,
     /// so both of those return null.
     /// </summary>
-    public object Pakcet2ObjectRef(object obj)
+    public object Packet2ObjectRef(object obj)
     {
         Type type = obj.GetType();
         if (TypeofBaseType(type))
@@ -430,7 +430,7 @@ public class MessageData  {
                 }
                 else if (DataType.IsGenericType && DataType.GetGenericTypeDefinition() == typeof(List<>))
                 {
-                    Pakcet2ObjectRef(value);
+                    Packet2ObjectRef(value);
                 }
                 else if (!type.IsPrimitive)
                 {
@@ -446,7 +446,7 @@ public class MessageData  {
         return null;
     }
     /// <summary>
-    /// Mirrors Pakcet2Object: a list is written as a short count followed by each element, e.g.
+    /// Mirrors Packet2Object: a list is written as a short count followed by each element, e.g.
     /// three ints give 00 03 then 12 bytes.
     /// </summary>
     public void AddObject(object obj)

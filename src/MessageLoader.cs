@@ -31,7 +31,7 @@ public class MessageLoader
     /// 获得一个消息的结构体
     /// </summary>
     /// <returns></returns>
-    public static MessageCacheType GetMessgeStruct(string name)
+    public static MessageCacheType GetMessageStruct(string name)
     {
         // Unknown names give null.
         return dataBuffer.GetMessageStruct(name);

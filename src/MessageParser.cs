@@ -67,7 +67,7 @@ public class MessageParser
         // The keyword must be followed by a space. A newline or tab there makes IndexOf return -1,
         // and Substring then throws ArgumentOutOfRangeException.
         string _content = content.TrimStart();
-        string itemStr = _content.Substring(0, _content.IndexOf(" ")); ;
+        string itemStr = _content.Substring(0, _content.IndexOf(" "));
       
         //检查格式开始关键字
         if(itemStr.ToUpper()!="MESSAGE")

@@ -75,12 +75,12 @@ public class MessageStruct : AMessageStruct {
         // Elements are copied into a new List<T> and each one is cast to T, so changing the result
         // does not change the stored list.
         System.Collections.IEnumerable enumer = datas[name] as  System.Collections.IEnumerable;
-        List<T> arry = new List<T>();
+        List<T> list = new List<T>();
         foreach (object va in enumer)
         {
-            arry.Add((T)va);        
+            list.Add((T)va);        
         }
-        return arry;
+        return list;
     }
     //获取Short
     public override short GetShort(string name)
@@ -203,7 +203,7 @@ public class MessageStruct : AMessageStruct {
         CheckParameterExist(name);      
         datas[name] = mb;
     }
-    public override MessageStruct GetMessageStruce(string name)
+    public override MessageStruct GetMessageStruct(string name)
     {  
         CheckParameterExist(name);  
         return (MessageStruct)(datas[name]);
@@ -234,8 +234,8 @@ public class MessageStruct : AMessageStruct {
     /// The definition comes from MessageLoader, so the first use here triggers loading every
     /// message file.
     /// </summary>
-    public static MessageStruct CreateMessageStruct(string messgaName)
+    public static MessageStruct CreateMessageStruct(string messageName)
     {
-        return new MessageStruct(MessageLoader.GetMessgeStruct(messgaName));
+        return new MessageStruct(MessageLoader.GetMessageStruct(messageName));
     }
 }

@@ -78,7 +78,7 @@ public class VersionFileManager
                 versionInfo = new List<VersionInfo>();
             }
             MessageData message = new MessageData(data);
-            message.Pakcet2Object(versionInfo);
+            message.Packet2Object(versionInfo);
         }
         else
         {
@@ -90,7 +90,7 @@ public class VersionFileManager
                     versionInfo = new List<VersionInfo>();
                 }
                 MessageData message = new MessageData(data);
-                message.Pakcet2Object(versionInfo);
+                message.Packet2Object(versionInfo);
             }
 
         }
@@ -133,7 +133,7 @@ public class VersionFileManager
     {
         List<VersionInfo> vInfoList = new List<VersionInfo>();
         MessageData messageData = MessageData.CreateMessage(data);
-        messageData.Pakcet2Object(vInfoList);
+        messageData.Packet2Object(vInfoList);
         return vInfoList;
     }
 

@@ -82,7 +82,7 @@ public class MessageDataTests
         list.AddObject(new List<string> { "a", "bc" });
         Assert.Equal(new byte[] { 0, 2, 0, 1, 97, 0, 2, 98, 99 }, list.ToDataBytes());
         List<string> back = new List<string>();
-        new MessageData(list.ToDataBytes()).Pakcet2Object(back);
+        new MessageData(list.ToDataBytes()).Packet2Object(back);
         Assert.Equal(new[] { "a", "bc" }, back);
 
         MessageData lists = new MessageData();
@@ -134,7 +134,7 @@ public class MessageDefinitionTests
         Assert.Equal(4, back.GetByte("version"));
         Assert.Equal(3, back.GetShort("level"));
         Assert.Equal(20, back.GetMessageArray("scores").GetInt(1));
-        Assert.Equal(2, back.GetMessageStruce("pos").GetInt("y"));
+        Assert.Equal(2, back.GetMessageStruct("pos").GetInt("y"));
         Assert.Equal(5, back.GetMessageArray("path").GetMessageStruct(1).GetInt("x"));
     }
 
@@ -145,11 +145,11 @@ public class MessageDefinitionTests
         Assert.Equal("Item", type.messageName);
         Assert.Equal(new[] { "id", "tags" }, type.GetParameterNames());
         Assert.Equal("List", type.GetParameterType("tags"));
-        Assert.Equal("string", type.GetGenerice("tags"));
-        Assert.Throws<MessageParserException>(() => type.GetGenerice("id"));
+        Assert.Equal("string", type.GetGenerics("tags"));
+        Assert.Throws<MessageParserException>(() => type.GetGenerics("id"));
         Assert.Throws<MessageParserException>(() => MessageParser.ParseSingleContent("record Item{ int id; }"));
         Assert.Throws<MessageParserException>(() => MessageParser.ParseSingleContent("message Item{ int id; string id; }"));
-        Assert.Null(MessageLoader.GetMessgeStruct("Nothing"));
+        Assert.Null(MessageLoader.GetMessageStruct("Nothing"));
 
         MessageData data = new MessageData();
         data.AddInt(9);
