@@ -20,7 +20,7 @@ public class AssetManager
     }
 
     AssetBundle mab;
-    private Dictionary<string, AssetBundle> cacheDependnecies = new Dictionary<string, AssetBundle>();
+    private Dictionary<string, AssetBundle> cacheDependencies = new Dictionary<string, AssetBundle>();
     void InitPath()
     {
 
@@ -40,7 +40,7 @@ public class AssetManager
         Sprite sp = null;
         if (File.Exists(AssetPath.assetLocalPath + name + AssetPath.mAssetformat))
         {
-            mab = CheckCahceAsset(name);
+            mab = CheckCacheAsset(name);
             if (mab == null)
                 mab = AssetBundle.LoadFromFile(AssetPath.assetLocalPath + name + AssetPath.mAssetformat);
             sp = mab.LoadAsset<Sprite>(name);
@@ -54,7 +54,7 @@ public class AssetManager
             sp = Resources.Load<Sprite>(AssetPath.mTexturePath + name);
         }
         // A bundle cached as a dependency stays loaded for the prefabs that use it.
-        if (mab!=null && !cacheDependnecies.ContainsValue(mab))
+        if (mab!=null && !cacheDependencies.ContainsValue(mab))
         {
             mab.Unload(false);
         }
@@ -68,7 +68,7 @@ public class AssetManager
         string firstname = name.Remove(name.LastIndexOf('_'), name.Length - name.LastIndexOf('_'));
         if (File.Exists(AssetPath.assetLocalPath + firstname + AssetPath.mAssetformat))
         {
-            mab = CheckCahceAsset(firstname);
+            mab = CheckCacheAsset(firstname);
             if (mab == null)
                 mab = AssetBundle.LoadFromFile(AssetPath.assetLocalPath + firstname + AssetPath.mAssetformat);
             Sprite[] sps = mab.LoadAllAssets<Sprite>();
@@ -84,7 +84,7 @@ public class AssetManager
             Sprite[] sps = Resources.LoadAll<Sprite>(AssetPath.mTexturePath + firstname);
             sp = sps.ToList().Find((Sprite v1) => { return v1.name == name; });
         }
-        if (mab != null && !cacheDependnecies.ContainsValue(mab))
+        if (mab != null && !cacheDependencies.ContainsValue(mab))
         {
             mab.Unload(false);
         }
@@ -98,8 +98,8 @@ public class AssetManager
         AssetBundle[] dependsAssetbundle = null;
         if (File.Exists(AssetPath.assetLocalPath + name + AssetPath.mAssetformat))
         {
-            dependsAssetbundle = CheckDependnecies(mab, name);
-            mab = CheckCahceAsset(name.ToLower());
+            dependsAssetbundle = CheckDependencies(mab, name);
+            mab = CheckCacheAsset(name.ToLower());
             if (mab == null)
                 mab = AssetBundle.LoadFromFile(AssetPath.assetLocalPath + name + AssetPath.mAssetformat);
           
@@ -113,7 +113,7 @@ public class AssetManager
         {
             go = Resources.Load<GameObject>(name);
         }
-        if (mab!=null && !cacheDependnecies.ContainsValue(mab))
+        if (mab!=null && !cacheDependencies.ContainsValue(mab))
         {
             mab.Unload(false);
         }
@@ -140,7 +140,7 @@ public class AssetManager
         AudioClip audioC = null;
         if (File.Exists(AssetPath.assetLocalPath + name + AssetPath.mAssetformat))
         {
-            mab = CheckCahceAsset(name);
+            mab = CheckCacheAsset(name);
             if (mab == null)
                 mab = AssetBundle.LoadFromFile(AssetPath.assetLocalPath + name + AssetPath.mAssetformat);
             audioC = mab.LoadAsset<AudioClip>(name);
@@ -153,7 +153,7 @@ public class AssetManager
         {
             audioC = Resources.Load<AudioClip>(AssetPath.mAudioPath + name);
         }
-        if (mab != null && !cacheDependnecies.ContainsValue(mab))
+        if (mab != null && !cacheDependencies.ContainsValue(mab))
         {
             mab.Unload(false);
         }
@@ -166,7 +166,7 @@ public class AssetManager
         TextAsset n = null;
         if (File.Exists(AssetPath.assetLocalPath + name + AssetPath.mAssetformat))
         {
-            mab = CheckCahceAsset(name);
+            mab = CheckCacheAsset(name);
             if (mab == null)
                 mab = AssetBundle.LoadFromFile(AssetPath.assetLocalPath + name + AssetPath.mAssetformat);
             n = mab.LoadAsset<TextAsset>(name);
@@ -175,24 +175,24 @@ public class AssetManager
         {
             n = Resources.Load<TextAsset>(AssetPath.mTextPath + name);
         }
-        if (mab!=null && !cacheDependnecies.ContainsValue(mab))
+        if (mab!=null && !cacheDependencies.ContainsValue(mab))
         {
             mab.Unload(false);
         }
         return n == null ? string.Empty : n.text;
     }
 
-    private AssetBundle CheckCahceAsset(string name)
+    private AssetBundle CheckCacheAsset(string name)
     {
         AssetBundle ab = null;
-        if (cacheDependnecies.ContainsKey(name + AssetPath.mAssetformat))
+        if (cacheDependencies.ContainsKey(name + AssetPath.mAssetformat))
         {
-            ab = cacheDependnecies[name + AssetPath.mAssetformat];
+            ab = cacheDependencies[name + AssetPath.mAssetformat];
         }
         return ab;
     }
    
-    private AssetBundle[] CheckDependnecies(AssetBundle ab, string assetName)
+    private AssetBundle[] CheckDependencies(AssetBundle ab, string assetName)
     {
         if (AssetBundleManifest == null)
         {
@@ -202,10 +202,10 @@ public class AssetManager
         AssetBundle[] dependsAssetbundle = new AssetBundle[names.Length];
         for (int i = 0; i < names.Length; i++)
         {
-            if (!cacheDependnecies.ContainsKey(names[i]))
+            if (!cacheDependencies.ContainsKey(names[i]))
             {
                 dependsAssetbundle[i] = AssetBundle.LoadFromFile(AssetPath.assetLocalPath + names[i]);
-                cacheDependnecies.Add(names[i], dependsAssetbundle[i]);
+                cacheDependencies.Add(names[i], dependsAssetbundle[i]);
             }
         }
         return dependsAssetbundle;
@@ -226,10 +226,10 @@ public class AssetManager
         }
     }
 
-    private void UnLoadDependneciesAssetBundle(bool isTrue, AssetBundle[] dependsAssetbundle)
+    private void UnLoadDependenciesAssetBundle(bool isTrue, AssetBundle[] dependsAssetbundle)
     {
         //依赖包的一个散入数据的问题还有卸载的问题
-        //猜测当只是使用依赖包的东西的时候不允许散入数据，只有直接索要依赖包的东西的时候才myabe允许散入数据
+        //猜测当只是使用依赖包的东西的时候不允许散入数据，只有直接索要依赖包的东西的时候才maybe允许散入数据
         for (int i = 0; i < dependsAssetbundle.Length; i++)
         {
             dependsAssetbundle[i].Unload(false);
@@ -238,13 +238,13 @@ public class AssetManager
 
     public void UnLoadAssetBundle()
     {
-        foreach (string name in cacheDependnecies.Keys)
+        foreach (string name in cacheDependencies.Keys)
         {
-            if (cacheDependnecies[name] != null)
+            if (cacheDependencies[name] != null)
             {
-                cacheDependnecies[name].Unload(false);
+                cacheDependencies[name].Unload(false);
             }
         }
-        cacheDependnecies.Clear();
+        cacheDependencies.Clear();
     }
 }

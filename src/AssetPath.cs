@@ -6,7 +6,7 @@ public class AssetPath
     public static string assetCachePath;
     public static string assetUpdateURL = "http://203.0.113.10:8080/GameServer/AssetBundle/";
     public static string assetMD5URL = "http://203.0.113.10:8080/GameServer/AssetBundle/version.md5";
-    public static string assetloaclMD5;
+    public static string assetLocalMD5;
     public static string mTexturePath = "Texture/";
     public static string mSpritePath = "Sprite/";
     public static string mGameObjectPath = "GameObject/";
@@ -30,7 +30,7 @@ public class AssetPath
         filepath = Application.persistentDataPath;
 
         assetLocalPath = filepath + "/AssetData/Android/";
-        assetloaclMD5 = "version.md5";
+        assetLocalMD5 = "version.md5";
         assetCachePath = filepath;
     }
 }

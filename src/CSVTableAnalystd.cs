@@ -20,13 +20,13 @@ public class CSVTableAnalystd : TableAnalytd, ITableAnalystd
     public string ConvertStr(string str)
     {
         string content = string.Empty;
-        char[] content1 = str.ToCharArray();
-        for (int i = 0; i < content1.Length; i++)
+        char[] chars = str.ToCharArray();
+        for (int i = 0; i < chars.Length; i++)
         {
-            if (content1[i] != ((char)65279) && content1[i]!='\r')
+            if (chars[i] != ((char)65279) && chars[i]!='\r')
             {
 
-                content += content1[i];
+                content += chars[i];
             }
         }
         return content;

@@ -16,7 +16,7 @@ public class FileIO
     /// <summary>
     /// The names, without folders, of the files in dir, in name order.
     /// </summary>
-    public string[] ReadDirectioryFileNames(string dir)
+    public string[] ReadDirectoryFileNames(string dir)
     {
         return Directory.GetFiles(Path.Combine(root, dir)).Select(Path.GetFileName).OrderBy(n => n).ToArray();
     }

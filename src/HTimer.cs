@@ -17,7 +17,7 @@ public class HTimer
     /// Update advances time only while this is true; it clears itself on firing so the timer fires
     /// once.
     /// </summary>
-    private bool isTricking; //是否计时
+    private bool isTicking; //是否计时
 
     private float currentTime; //当前时间
 
@@ -41,18 +41,18 @@ public class HTimer
 
     public void Start()
     {
-        isTricking = true;
+        isTicking = true;
     }
 
 
     public void Update(float deltaTime)
     {
-        if (isTricking)
+        if (isTicking)
         {
             currentTime += deltaTime;
             if (currentTime > triggerTime)
             {
-                isTricking = false;
+                isTicking = false;
                 // Throws if no handler is subscribed to tick.
                 tick();
             }
@@ -61,17 +61,17 @@ public class HTimer
 
     public void Stop()
     {
-        isTricking = false;
+        isTicking = false;
     }
 
     public void Continue()
     {
-        isTricking = true;
+        isTicking = true;
     }
 
     public void Restart()
     {
-        isTricking = true;
+        isTicking = true;
         currentTime = 0;
     }
 

@@ -15,30 +15,29 @@ public class TaskTimer : IDisposable
     private Action timerTask;
     private Action<float> timerTick;
     private bool isLoop;//是否循环
-    private float totalMillliscond;//总时间
-    private float currentTotalMilliscond;
+    private float totalMillisecond;//总时间
+    private float currentTotalMillisecond;
     private float tickSecond;
-    public TaskTimer(float milliscond, Action timerTask)
+    public TaskTimer(float second, Action timerTask)
     {
-        // Parameter is treated as seconds: the value is multiplied by 1000 to give the timer
-        // interval in milliseconds.
-        timer = new Timer(milliscond * 1000);
+        // The value is multiplied by 1000 to give the timer interval in milliseconds.
+        timer = new Timer(second * 1000);
         timer.Elapsed += TimeOutEvent;
         this.timerTask = timerTask;
         // AutoReset is off, so the task fires once even when it runs longer than the interval.
         IsLoop = false;
     }
 
-    public TaskTimer(float milliscond, float tickSecond, Action timerTask, Action<float> timerTick)
+    public TaskTimer(float millisecond, float tickSecond, Action timerTask, Action<float> timerTick)
     {
         timer = new Timer(tickSecond * 1000);
         timer.Elapsed += TimeTickEvent;
         this.timerTask = timerTask;
         this.timerTick = timerTick;
-        this.totalMillliscond = milliscond;
+        this.totalMillisecond = millisecond;
         // Remaining milliseconds start at the total and drop by the tick, in milliseconds, each
         // tick.
-        this.currentTotalMilliscond = totalMillliscond;
+        this.currentTotalMillisecond = totalMillisecond;
         this.tickSecond = tickSecond;
         IsLoop = true;
     }
@@ -84,11 +83,11 @@ public class TaskTimer : IDisposable
     /// <param name="eventArgs"></param>
     public void TimeTickEvent(object obj, ElapsedEventArgs eventArgs)
     {
-        currentTotalMilliscond -= tickSecond * 1000;
+        currentTotalMillisecond -= tickSecond * 1000;
         // Reports elapsed seconds: total 10000, tick 2 reports 2 first.
-        timerTick((totalMillliscond - currentTotalMilliscond) / 1000);
+        timerTick((totalMillisecond - currentTotalMillisecond) / 1000);
         // Fires the end task once remaining reaches zero or below, then stops the timer.
-        if (currentTotalMilliscond <= 0)
+        if (currentTotalMillisecond <= 0)
         {
             if (timerTask != null)
             {
@@ -129,27 +128,27 @@ public class HTimerTask
     /// <summary>
     /// 间歇执行
     /// </summary>
-    /// <param name="milliscond"></param>
+    /// <param name="millisecond"></param>
     /// <param name="tickSecond"></param>
     /// <param name="timerTick"></param>
     /// <returns></returns>
-    public TaskTimer InTiming(float milliscond, float tickSecond, Action<float> timerTick)
+    public TaskTimer InTiming(float millisecond, float tickSecond, Action<float> timerTick)
     {
         // No end task is passed, so TimeTickEvent skips it and only disposes.
-        TaskTimer taskTimer = new TaskTimer(milliscond, tickSecond, null, timerTick);
+        TaskTimer taskTimer = new TaskTimer(millisecond, tickSecond, null, timerTick);
         return taskTimer;
     }
 
     /// <summary>
     /// 间隔执行(带结束回调)
     /// </summary>
-    /// <param name="milliscond"></param>
+    /// <param name="millisecond"></param>
     /// <param name="tickSecond"></param>
     /// <param name="timerTick"></param>
     /// <returns></returns>
-    public TaskTimer InTiming(float milliscond, float tickSecond, Action<float> timerTick, Action onEnd)
+    public TaskTimer InTiming(float millisecond, float tickSecond, Action<float> timerTick, Action onEnd)
     {
-        TaskTimer taskTimer = new TaskTimer(milliscond, tickSecond, onEnd, timerTick);
+        TaskTimer taskTimer = new TaskTimer(millisecond, tickSecond, onEnd, timerTick);
         return taskTimer;
     }
 }

@@ -20,7 +20,7 @@ public class HWWWDownLoader
 	}
 
 	IDownLoading mDownLoading = null;
-	public void SetOnDownLoadLisenter(IDownLoading iDownLoading)
+	public void SetOnDownLoadListener(IDownLoading iDownLoading)
 	{
 		mDownLoading = iDownLoading;
 	}
@@ -71,12 +71,12 @@ public class HWWWDownLoader
 				}
 				i = ns.Read(buffer, 0, bufferSize);
 				//这个是下载进度条监听
-				double readyDowload = (fs.Length) * 1.0 / (1024 * 1024);
+				double readyDownload = (fs.Length) * 1.0 / (1024 * 1024);
 				double totalDownload = totalLength * 1.0 / (1024 * 1024);
 
 				if (mDownLoading != null)
 				{
-					mDownLoading.OnProgressChange((float)readyDowload, (float)totalDownload);
+					mDownLoading.OnProgressChange((float)readyDownload, (float)totalDownload);
 				}
 			}
 			ns.Close();

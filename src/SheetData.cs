@@ -43,17 +43,17 @@ public class SheetData
     /// </summary>
     public List<string[]> FindAll(string key,string value)
     {
-        return tables.FindAll((v1) =>
+        return tables.FindAll((row) =>
         {
-            return v1[heads.ToList().IndexOf(key)] == value;
+            return row[heads.ToList().IndexOf(key)] == value;
         });
     }
 
     public string[] Find(string key, string value)
     {
-        return tables.Find((v1) =>
+        return tables.Find((row) =>
         {
-            return v1[heads.ToList().IndexOf(key)] == value;
+            return row[heads.ToList().IndexOf(key)] == value;
         });
     }
 
@@ -66,22 +66,22 @@ public class SheetData
 
     public int IndexOf(string key, string value)
     {
-        return tables.FindIndex((v1) =>
+        return tables.FindIndex((row) =>
         {
-            return v1[heads.ToList().IndexOf(key)] == value;
+            return row[heads.ToList().IndexOf(key)] == value;
         });
     }
 
     public string ConvertStr(string str)
     {
         string content = string.Empty;
-        char[] content1 = str.ToCharArray();
-        for (int i = 0; i < content1.Length; i++)
+        char[] chars = str.ToCharArray();
+        for (int i = 0; i < chars.Length; i++)
         {
-            if (content1[i] != ((char)65279) && content1[i] != '\r')
+            if (chars[i] != ((char)65279) && chars[i] != '\r')
             {
 
-                content += content1[i];
+                content += chars[i];
             }
         }
         return content;

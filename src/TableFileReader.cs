@@ -43,7 +43,7 @@ public class TableFileReader
 
         // This local array hides the tables field, which is why the field is written through
         // this.tables below.
-        string[] tables = fio.ReadDirectioryFileNames(AnalytdConfig.Path);
+        string[] tables = fio.ReadDirectoryFileNames(AnalytdConfig.Path);
 
         // The directory must hold at least one file; tables[0] throws on an empty array.
         Debug.Log(AnalytdConfig.Path+"-------------------"+ tables[0]);
@@ -70,11 +70,11 @@ public class TableFileReader
     }
 
     /// <summary>
-    /// charName is matched against the file name up to its first '.', so "Item" matches "Item.csv".
+    /// tableName is matched against the file name up to its first '.', so "Item" matches "Item.csv".
     /// If several files match, the last one enumerated wins. A file name without '.' makes Remove
     /// throw. Returns null when nothing matches.
     /// </summary>
-    public List<T> LoadToBean<T>(string charName)
+    public List<T> LoadToBean<T>(string tableName)
     {
 
         List<T> temps = new List<T>();
@@ -83,7 +83,6 @@ public class TableFileReader
 
         System.Type type = typeof(T);
 
-        string tableName = charName;
         string targetKey = string.Empty;
         string format = string.Empty;
 
@@ -162,14 +161,7 @@ public class TableFileReader
     public List<T> LoadToBean<T>()
     {
 
-        System.Type type = typeof(T);
-        List<T> temps = new List<T>();
-
-        string tableName = type.Name;
-
-        temps=LoadToBean<T>(tableName);
-
-        return temps;
+        return LoadToBean<T>(typeof(T).Name);
     }
 
     private SheetData LoadToSheetData(string sheetName,string data)
@@ -239,13 +231,13 @@ public class TableFileReader
     public string ConvertStr(string str)
     {
         string content = string.Empty;
-        char[] content1 = str.ToCharArray();
-        for (int i = 0; i < content1.Length; i++)
+        char[] chars = str.ToCharArray();
+        for (int i = 0; i < chars.Length; i++)
         {
-            if (content1[i] != ((char)65279) && content1[i] != '\r')
+            if (chars[i] != ((char)65279) && chars[i] != '\r')
             {
 
-                content += content1[i];
+                content += chars[i];
             }
         }
 
@@ -254,14 +246,6 @@ public class TableFileReader
 
     public bool EqualStr(string str0, string str1)
     {
-        string log0 = string.Empty;
-        char[] content2 = str1.ToCharArray();
-
-        for (int i = 0; i < content2.Length; i++)
-        {
-            log0 = log0 + (int)content2[i]+"-";
-        }
-
         return str0 == str1;
     }
 

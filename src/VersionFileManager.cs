@@ -62,9 +62,9 @@ public class VersionFileManager
     /// </summary>
     private void LoadVersionInfo()
     {
-        if (System.IO.File.Exists(AssetPath.filepath + AssetPath.assetloaclMD5))
+        if (System.IO.File.Exists(AssetPath.filepath + AssetPath.assetLocalMD5))
         {
-            FileStream fileStream = new FileStream(AssetPath.filepath + AssetPath.assetloaclMD5, FileMode.Open);
+            FileStream fileStream = new FileStream(AssetPath.filepath + AssetPath.assetLocalMD5, FileMode.Open);
             StreamReader sr = new StreamReader(fileStream);
             byte[] data = new byte[fileStream.Length];
             fileStream.Read(data, 0, data.Length);
@@ -82,9 +82,9 @@ public class VersionFileManager
         }
         else
         {
-            if (fi.FileExists(AssetPath.assetloaclMD5))
+            if (fi.FileExists(AssetPath.assetLocalMD5))
             {
-                byte[] data = fi.ReadFileBytes(AssetPath.assetloaclMD5);
+                byte[] data = fi.ReadFileBytes(AssetPath.assetLocalMD5);
                 if (versionInfo == null)
                 {
                     versionInfo = new List<VersionInfo>();
@@ -114,7 +114,7 @@ public class VersionFileManager
         {
             versionInfo.Add(vinfo);
 
-            FileStream fileStream = new FileStream(AssetPath.filepath + AssetPath.assetloaclMD5, FileMode.Create, FileAccess.ReadWrite);
+            FileStream fileStream = new FileStream(AssetPath.filepath + AssetPath.assetLocalMD5, FileMode.Create, FileAccess.ReadWrite);
             MessageData message = new MessageData();
             message.AddObject(versionInfo);
             byte[] data = message.ToDataBytes();

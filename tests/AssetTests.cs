@@ -14,7 +14,7 @@ public class VersionFileTests
     [Fact]
     public void HistoryIsUpdatedLoadedAfterARestartConvertedAndSaved()
     {
-        File.Delete(AssetPath.filepath + AssetPath.assetloaclMD5);
+        File.Delete(AssetPath.filepath + AssetPath.assetLocalMD5);
         VersionFileManager manager = new VersionFileManager();
         Assert.Null(manager.GetCurrentVersionInfo());
         string copy = Path.Combine(Application.persistentDataPath, "copy.md5");
@@ -32,7 +32,7 @@ public class VersionFileTests
         restarted.SaveVersionInfo2Path(copy);
         Assert.Equal("update 1.0", manager.ConvertVersionInfo(File.ReadAllBytes(copy))[0].versionDesc);
         Assert.True(new FileInfo(copy).Length < 1000);
-        File.Delete(AssetPath.filepath + AssetPath.assetloaclMD5);
+        File.Delete(AssetPath.filepath + AssetPath.assetLocalMD5);
     }
 }
 

@@ -50,7 +50,7 @@ public class DownloadTests : IDownLoading
 
         string folder = Folder();
         HWWWDownLoader loader = new HWWWDownLoader("http://127.0.0.1:" + port + "/pack.bin", folder, "pack.bin");
-        loader.SetOnDownLoadLisenter(this);
+        loader.SetOnDownLoadListener(this);
         loader.DownLoad();
         Assert.True(finished.Wait(10000));
         server.Stop();
@@ -66,7 +66,7 @@ public class DownloadTests : IDownLoading
     public void ABadAddressIsReportedAsAnError()
     {
         HWWWDownLoader loader = new HWWWDownLoader("http://127.0.0.1:1/pack.bin", Folder(), "pack.bin");
-        loader.SetOnDownLoadLisenter(this);
+        loader.SetOnDownLoadListener(this);
         loader.DownLoad();
         Assert.True(finished.Wait(10000));
         Assert.StartsWith("http://127.0.0.1:1/pack.bin", error);
