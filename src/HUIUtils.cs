@@ -30,19 +30,19 @@ public class HUIUtils
     /// <param name="num"></param>
     /// <param name="points"></param>
     /// <returns></returns>
-    public static float LimitDistence(float num, float[] points)
+    public static float LimitDistance(float num, float[] points)
     {
         // Starting at 1 works because points lie in 0..1; if no point is closer than 1, the first
         // point is returned.
-        float min_distence = 1;
-        float distence = min_distence;
+        float min_distance = 1;
+        float distance = min_distance;
         int index = 0;
         for (int i = 0; i < points.Length; i++)
         {
-            distence = Mathf.Abs(points[i] - num);
-            if (distence < min_distence)
+            distance = Mathf.Abs(points[i] - num);
+            if (distance < min_distance)
             {
-                min_distence = distence;
+                min_distance = distance;
                 index = i;
             }
         }
@@ -55,7 +55,7 @@ public class HUIUtils
     /// <param name="rectTransform"></param>
     /// <param name="pos"></param>
     /// <returns></returns>
-    public static Vector3 WordToScreen(RectTransform rectTransform, Vector3 pos)
+    public static Vector3 WorldToScreen(RectTransform rectTransform, Vector3 pos)
     {
         Vector3 world_pos = Camera.main.WorldToScreenPoint(pos);
         // Screen position as a fraction of the screen, then scaled to the parent canvas size, so
@@ -71,7 +71,7 @@ public class HUIUtils
     /// </summary>
     /// <param name="pos"></param>
     /// <returns></returns>
-    public static Vector3 ScreenToWord(Vector3 pos)
+    public static Vector3 ScreenToWorld(Vector3 pos)
     {
         Vector3 world_pos = Camera.main.ScreenToWorldPoint(pos);
         Debug.LogError(pos + "-" + world_pos);
@@ -83,7 +83,7 @@ public class HUIUtils
         float xRate = pos.x / Screen.width;
         float yRate = pos.y / Screen.height;
         Vector3 canvasSize = rectTransform.GetComponentInParent<Canvas>().GetComponent<RectTransform>().sizeDelta;
-        // Same fraction-to-canvas scaling as WordToScreen, for a position already in screen
+        // Same fraction-to-canvas scaling as WorldToScreen, for a position already in screen
         // pixels.
         return new Vector3(xRate * canvasSize.x, yRate * canvasSize.y);
     }

@@ -44,7 +44,7 @@ public class HWindowManager
         DataMap[UnityEngine.SceneManagement.SceneManager.GetActiveScene().name].windowStack.Clear();
         DataMap[UnityEngine.SceneManagement.SceneManager.GetActiveScene().name].windowDisStack.Clear();
     }
-    public void RefirshActiveWindow()
+    public void RefreshActiveWindow()
     {
         foreach (string name in DataMap[UnityEngine.SceneManagement.SceneManager.GetActiveScene().name].windowMap.Keys)
         {
@@ -94,10 +94,10 @@ public class HWindowManager
         Stack<HWindowBase> windowStack = new Stack<HWindowBase>();
         // ToArray lists a Stack from top to bottom, so pushing from the last element back to the
         // first rebuilds the same order with the same top.
-        HWindowBase[] arrary = DataMap[UnityEngine.SceneManagement.SceneManager.GetActiveScene().name].windowStack.ToArray();
-        for (int j = arrary.Length - 1; j >= 0; j--)
+        HWindowBase[] array = DataMap[UnityEngine.SceneManagement.SceneManager.GetActiveScene().name].windowStack.ToArray();
+        for (int j = array.Length - 1; j >= 0; j--)
         {
-            windowStack.Push(arrary[j]);
+            windowStack.Push(array[j]);
         }
 
         Stack<HWindowBase> windowDisStack = new Stack<HWindowBase>();

@@ -137,15 +137,15 @@ public class UIViewPager : MonoBehaviour, IEndDragHandler, IDragHandler
                 float value = points[currentIndex];
                 // Position is scaled by damping, then snapped to the nearest page point. With
                 // damping 0.2 and position 0.6 past point 0.5, 0.48 snaps to 0.5.
-                float move_distence = scrollView.horizontalNormalizedPosition >= value ? scrollView.horizontalNormalizedPosition * (1 - damping) : scrollView.horizontalNormalizedPosition * (1 + damping);
-                float target = HUIUtils.LimitDistence(move_distence, points.ToArray());
+                float move_distance = scrollView.horizontalNormalizedPosition >= value ? scrollView.horizontalNormalizedPosition * (1 - damping) : scrollView.horizontalNormalizedPosition * (1 + damping);
+                float target = HUIUtils.LimitDistance(move_distance, points.ToArray());
                 StartCoroutine(MoveScrollHorizontal(target));
             }
             else
             {
                 float value = points[points.Count - currentIndex - 1];
-                float move_distence = scrollView.verticalNormalizedPosition > value ? scrollView.verticalNormalizedPosition * (1 - damping) : scrollView.verticalNormalizedPosition * (1 + damping);
-                float target = HUIUtils.LimitDistence(move_distence, points.ToArray());
+                float move_distance = scrollView.verticalNormalizedPosition > value ? scrollView.verticalNormalizedPosition * (1 - damping) : scrollView.verticalNormalizedPosition * (1 + damping);
+                float target = HUIUtils.LimitDistance(move_distance, points.ToArray());
                 StartCoroutine(MoveScrollVertical(target));
             }
 
@@ -189,7 +189,7 @@ public class UIViewPager : MonoBehaviour, IEndDragHandler, IDragHandler
         while (scrollView.horizontalNormalizedPosition != target)
         {
             int index = 0;
-            float value = HUIUtils.LimitDistence(scrollView.horizontalNormalizedPosition, points.ToArray());
+            float value = HUIUtils.LimitDistance(scrollView.horizontalNormalizedPosition, points.ToArray());
             index = points.IndexOf(value);
             // Lerp factor grows with elapsed time; moveSpeed 0.8 reaches the target in 1.25 s.
             scrollView.horizontalNormalizedPosition = Mathf.Lerp(current, target, (Time.time - currentTime) * moveSpeed);
@@ -227,7 +227,7 @@ public class UIViewPager : MonoBehaviour, IEndDragHandler, IDragHandler
             scrollView.verticalNormalizedPosition = Mathf.Lerp(current, target, (Time.time - currentTime) * moveSpeed);
             int index = 0;
             // Pages count from the top, as in Move.
-            float value = HUIUtils.LimitDistence(scrollView.verticalNormalizedPosition, points.ToArray());
+            float value = HUIUtils.LimitDistance(scrollView.verticalNormalizedPosition, points.ToArray());
             index = points.Count - points.IndexOf(value) - 1;
             OnPageMove(index, new Position(scrollView.horizontalNormalizedPosition, scrollView.verticalNormalizedPosition));
             if (Math.Abs(scrollView.verticalNormalizedPosition - target) < 0.003f)
@@ -247,12 +247,12 @@ public class UIViewPager : MonoBehaviour, IEndDragHandler, IDragHandler
         int index = 0;
         if (direction == MoveDirection.Horizontal)
         {
-            float value = HUIUtils.LimitDistence(scrollView.horizontalNormalizedPosition, points.ToArray());
+            float value = HUIUtils.LimitDistance(scrollView.horizontalNormalizedPosition, points.ToArray());
             index = points.IndexOf(value);
         }
         else
         {
-            float value = HUIUtils.LimitDistence(scrollView.verticalNormalizedPosition, points.ToArray());
+            float value = HUIUtils.LimitDistance(scrollView.verticalNormalizedPosition, points.ToArray());
             index = points.Count - points.IndexOf(value) - 1;
         }
         if (onPageMove != null)
@@ -311,7 +311,7 @@ public class UIViewPager : MonoBehaviour, IEndDragHandler, IDragHandler
     public int[] GetAdjoinPage(float value)
     {
         int[] adjoin = new int[2];
-        float v = HUIUtils.LimitDistence(value, points.ToArray());
+        float v = HUIUtils.LimitDistance(value, points.ToArray());
         int index = points.IndexOf(v);
         // First entry is the nearest page; second is the neighbour on the side the value lies
         // toward, which may be -1 or one past the last page.
@@ -330,7 +330,7 @@ public class UIViewPager : MonoBehaviour, IEndDragHandler, IDragHandler
 
     public int GetLimitPage(float value)
     {
-        float v = HUIUtils.LimitDistence(value, points.ToArray());
+        float v = HUIUtils.LimitDistance(value, points.ToArray());
         int index = points.IndexOf(v);
         return index;
     }

@@ -157,7 +157,7 @@ public class ControlTests : OnPageChangeListener
     {
         Assert.Equal(new[] { 0f, 1f / 3f, 2f / 3f, 1f }, HUIUtils.SplitNumToRange(4));
         Assert.Equal(new[] { 0f }, HUIUtils.SplitNumToRange(1));
-        Assert.Equal(0.5f, HUIUtils.LimitDistence(0.4f, new[] { 0f, 0.5f, 1f }));
+        Assert.Equal(0.5f, HUIUtils.LimitDistance(0.4f, new[] { 0f, 0.5f, 1f }));
 
         EngineLoop.Clear();
         GameObject camera = new GameObject("camera", typeof(Camera));
@@ -169,9 +169,9 @@ public class ControlTests : OnPageChangeListener
         RectTransform item = (RectTransform)Ui("item", canvas.transform).transform;
         EngineLoop.Step();
 
-        Assert.Equal(new Vector3(180, 320, 0), HUIUtils.WordToScreen(item, new Vector3(0, 10, 0)));
+        Assert.Equal(new Vector3(180, 320, 0), HUIUtils.WorldToScreen(item, new Vector3(0, 10, 0)));
         Assert.Equal(new Vector2(90, 640), HUIUtils.ScaleUIPosition(item, new Vector2(Screen.width / 4f, Screen.height)));
-        Vector3 world = HUIUtils.ScreenToWord(new Vector3(Screen.width, Screen.height / 2f, 10));
+        Vector3 world = HUIUtils.ScreenToWorld(new Vector3(Screen.width, Screen.height / 2f, 10));
         Assert.Equal(10f, world.y, 3);
         Assert.True(world.x > 0);
     }
