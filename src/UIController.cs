@@ -38,7 +38,7 @@ public class UIController : MonoBehaviour, IGameControllerListener
     private void Awake()
     {
         // Set in Awake so a restore reported before Start still marks the player as no-ads.
-        CodelessIAPStoreListener.Instance.OnRestoring = new Action(this.OnPurchaseSucessNoAds);
+        CodelessIAPStoreListener.Instance.OnRestoring = this.OnPurchaseSucessNoAds;
     }
 
     public void Test()
@@ -106,7 +106,7 @@ public class UIController : MonoBehaviour, IGameControllerListener
 			{
 				// The revive is delayed by 0.5 seconds, but the count is added at once, so it is
 				// recorded even if this object is disabled before the timer fires.
-				base.StartCoroutine(HTimer.Timing(0.5f, delegate
+				StartCoroutine(HTimer.Timing(0.5f, delegate
 				{
 					GameController.Instance.GoOnGame();
 				}));

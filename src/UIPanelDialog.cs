@@ -19,7 +19,7 @@ public class UIPanelDialog : UIPanel
 	{
 		base.OnDisplay();
 		// Each view starts afresh, so an earlier text's timer can't shut it.
-		base.StopAllCoroutines();
+		StopAllCoroutines();
 	}
 	public override void OnShut()
 	{
@@ -43,7 +43,7 @@ public class UIPanelDialog : UIPanel
 		this.text.gameObject.SetActive(true);
 		this.text.text = text;
 		// Closes after 2 seconds, unless another view is shown first (OnDisplay stops the timer).
-		base.StartCoroutine(HTimer.Timing(2f, delegate
+		StartCoroutine(HTimer.Timing(2f, delegate
 		{
 			this.Shut();
 		}));

@@ -27,7 +27,7 @@ public class UIPanelGUID : UIPanel
 			this.enterGuid = true;
 			this.textTips.gameObject.SetActive(false);
 			DataManager.Instance.SaveMateValue("guid", "ye");
-			base.Shut();
+			Shut();
 		}
 	}
 	public void ShowGUID()

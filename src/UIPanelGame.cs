@@ -9,7 +9,7 @@ public class UIPanelGame : UIPanel
 	}
 	public void SetScore(int score, int level, bool isDouble = false)
 	{
-        base.StopAllCoroutines();
+        StopAllCoroutines();
         // textScore must hold a plain integer, as RestData sets it to "0".
         int currentScore = int.Parse(this.textScore.text);
         int addScore = score - currentScore;
@@ -19,16 +19,16 @@ public class UIPanelGame : UIPanel
         scoreTipsPanel.GetComponentsInChildren<Text>()[0].text = "+" + level;
         scoreTipsPanel.GetComponentsInChildren<Text>()[1].enabled = isDouble;
         
-        base.StartCoroutine(HTimer.Timing(0.6f, delegate ()
+        StartCoroutine(HTimer.Timing(0.6f, delegate ()
         {
            
             scoreTipsPanel.Shut();
         }));
-        base.StartCoroutine(HTimer.Timing(0.2f, delegate
+        StartCoroutine(HTimer.Timing(0.2f, delegate
 		{
             // The step is 0.5 / addScore, so adding 50 points ticks every 0.01 s; when addScore is
             // zero the step is infinite.
-            base.StartCoroutine(HTimer.IntervalTiming(0.6f, 0.5f / addScore, delegate ()
+            StartCoroutine(HTimer.IntervalTiming(0.6f, 0.5f / addScore, delegate ()
             {
                 this.textScore.text = string.Empty + (++currentScore);
             }, delegate
@@ -46,7 +46,7 @@ public class UIPanelGame : UIPanel
 
 	public void RestData()
 	{
-		base.StopAllCoroutines();
+		StopAllCoroutines();
 
         this.textLevel.text = "1";
 		this.textScore.text = "0";
@@ -54,7 +54,7 @@ public class UIPanelGame : UIPanel
 	public override void OnShut()
 	{
 		base.OnShut();
-		base.StopAllCoroutines();
+		StopAllCoroutines();
 	}
 
 	protected override void OnDisplay()

@@ -158,7 +158,7 @@ public class UIToggleRoot : MonoBehaviour
     }
 
 
-    #region toggle contoller
+    #region toggle controller
     public void SelectToggle(int index)
     {
         if (index >= 0 && index < m_Toggles.Count)

@@ -120,8 +120,8 @@ public class LZMAHelper
 			= new SevenZip.Compression.LZMA.Decoder();
 		using FileStream inStream = new FileStream(inpath, FileMode.Open);
 		using FileStream outStream = new FileStream(outpath, FileMode.Create);
-		int propertieByte = 5;
-		byte[] properties = new byte[propertieByte];
+		int propertiesSize = 5;
+		byte[] properties = new byte[propertiesSize];
 		inStream.Read(properties, 0, properties.Length);
 		byte[] fileLengthBytes = new byte[8];
 		inStream.Read(fileLengthBytes, 0, 8);
