@@ -17,12 +17,12 @@ public class UIController : MonoBehaviour, IGameControllerListener
 
         // On success the flag is saved and the ad buttons are hidden at once; Start also hides
         // them on later launches from the saved flag.
-        this.iapbutton.onPurchaseComplete.AddListener(delegate (Product product)
+        this.iapbutton.onPurchaseComplete.AddListener(delegate (Product v)
         {
             this.OnPurchaseSucessNoAds();
             this.HideAdsButtons();
         });
-        this.iapbutton.onPurchaseFailed.AddListener(delegate (Product product, PurchaseFailureReason reason)
+        this.iapbutton.onPurchaseFailed.AddListener(delegate (Product v1, PurchaseFailureReason v2)
         {
             this.OnPurchaseFailedNoAds();
         });
@@ -38,7 +38,7 @@ public class UIController : MonoBehaviour, IGameControllerListener
     private void Awake()
     {
         // Set in Awake so a restore reported before Start still marks the player as no-ads.
-        CodelessIAPStoreListener.Instance.OnRestoring = this.OnPurchaseSucessNoAds;
+        CodelessIAPStoreListener.Instance.OnRestoring = new Action(this.OnPurchaseSucessNoAds);
     }
 
     public void Test()
